@@ -367,6 +367,35 @@ namespace LETSApp
             YoonLETSUninstaller
         }
 
+        /// <summary>ライブラリに渡すツール ID（Const.Tool の値）</summary>
+        public enum ToolID
+        {
+            FontACE = (int)Tool.LETSFontACE,
+            Reface = (int)Tool.Reface,
+            GlyfPick = (int)Tool.GlyfPick,
+            FWOT = (int)Tool.FWLETSOpenTypeInstaller,
+            FWTT = (int)Tool.FWLETSTrueTypeInstaller,
+            FWEmoji = (int)Tool.FWLETSEmojiInstaller,
+            IwataOT = (int)Tool.IwataLETSOpenTypeInstaller,
+            IwataTT = (int)Tool.IwataLETSTrueTypeInstaller,
+            HouseiTT = (int)Tool.HouseiLETSTrueTypeInstaller,
+            MotoyaOT = (int)Tool.MotoyaLETSOpenTypeInstaller,
+            MotoyaTT = (int)Tool.MotoyaLETSTrueTypeInstaller,
+            MonotypeOT = (int)Tool.MonotypeLETSOpenTypeInstaller,
+            MonotypeTT = (int)Tool.MonotypeLETSTrueTypeInstaller,
+            ShowashotaiOT = (int)Tool.ShowashotaiLETSOpenTypeInstaller,
+            ShowashotaiTT = (int)Tool.ShowashotaiLETSTrueTypeInstaller,
+            YoonOT = (int)Tool.YoonLETSOpenTypeInstaller,
+            YoonTT = (int)Tool.YoonLETSTrueTypeInstaller,
+            FWUninst = (int)Tool.FWLETSUninstaller,
+            IwataUninst = (int)Tool.IwataLETSUninstaller,
+            HouseiUninst = (int)Tool.HouseiLETSUninstaller,
+            MotoyaUninst = (int)Tool.MotoyaLETSUninstaller,
+            MonotypeUninst = (int)Tool.MonotypeLETSUninstaller,
+            ShowashotaiUninst = (int)Tool.ShowashotaiLETSUninstaller,
+            YoonUninst = (int)Tool.YoonLETSUninstaller
+        }
+
         /// <summary>URL定義の種類</summary>
         public enum URLIndex
         {

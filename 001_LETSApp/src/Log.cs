@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.IO;
 
-using Meldebex.Tool;
 
 
 namespace LETSApp

@@ -61,34 +61,34 @@ namespace LETSApp
                     indexList.Add(Const.URLIndex.IndexLETSFontUninstaller);
                     indexList.Add(Const.URLIndex.IndexLETSGlyfPick);
                     break;
-                case Const.LETSType.Evverel:
-                    indexList.Add(Const.URLIndex.IndexEvverelLETSOpenTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexEvverelLETSTrueTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexEvverelLETSFontUninstaller);
+                case Const.LETSType.Iwata:
+                    indexList.Add(Const.URLIndex.IndexIwataLETSOpenTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexIwataLETSTrueTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexIwataLETSFontUninstaller);
                     break;
-                case Const.LETSType.Sylelix:
-                    indexList.Add(Const.URLIndex.IndexSylelixLETSOpenTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexSylelixLETSTrueTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexSylelixLETSFontUninstaller);
+                case Const.LETSType.Motoya:
+                    indexList.Add(Const.URLIndex.IndexMotoyaLETSOpenTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexMotoyaLETSTrueTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexMotoyaLETSFontUninstaller);
                     break;
-                case Const.LETSType.Garvimex:
-                    indexList.Add(Const.URLIndex.IndexGarvimexLETSTrueTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexGarvimexLETSFontUninstaller);
+                case Const.LETSType.Housei:
+                    indexList.Add(Const.URLIndex.IndexHouseiLETSTrueTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexHouseiLETSFontUninstaller);
                     break;
                 case Const.LETSType.Monotype:
                     indexList.Add(Const.URLIndex.IndexMonotypeLETSOpenTypeFontInstaller);
                     indexList.Add(Const.URLIndex.IndexMonotypeLETSTrueTypeFontInstaller);
                     indexList.Add(Const.URLIndex.IndexMonotypeLETSFontUninstaller);
                     break;
-                case Const.LETSType.Bralenex:
-                    indexList.Add(Const.URLIndex.IndexBralenexLETSOpenTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexBralenexLETSTrueTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexBralenexLETSFontUninstaller);
+                case Const.LETSType.Showashotai:
+                    indexList.Add(Const.URLIndex.IndexShowashotaiLETSOpenTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexShowashotaiLETSTrueTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexShowashotaiLETSFontUninstaller);
                     break;
-                case Const.LETSType.Zennelia:
-                    indexList.Add(Const.URLIndex.IndexZenneliaLETSOpenTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexZenneliaLETSTrueTypeFontInstaller);
-                    indexList.Add(Const.URLIndex.IndexZenneliaLETSFontUninstaller);
+                case Const.LETSType.Yoon:
+                    indexList.Add(Const.URLIndex.IndexYoonLETSOpenTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexYoonLETSTrueTypeFontInstaller);
+                    indexList.Add(Const.URLIndex.IndexYoonLETSFontUninstaller);
                     break;
             }
             return indexList;

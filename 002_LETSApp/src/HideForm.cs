@@ -104,7 +104,7 @@ namespace LETSApp
             try
             {
                 // IPCの設定です。
-                ChannelServices.RegisterChannel(new IpcServerChannel("LETSApp"), true);
+                ChannelServices.RegisterChannel(new IpcServerChannel("LETSApp"), false);
                 _IpcSend = new IpcObject();
                 _IpcSend._sendEvent += ipcProcessKill;
                 RemotingServices.Marshal(_IpcSend, "processKill", typeof(IpcObject));
@@ -2591,7 +2591,7 @@ namespace LETSApp
                 mReadFontUpateInfoFile(ref Notification, ref RemindNumDays, ref RemindDay);
 
                 DateTime CurrentDay = DateTime.Now;
-                if ((Notification == Const.Remind.NoNotification) || (RemindDay >= CurrentDay))
+                if ((Notification == Const.Remind.DontRemind) || (RemindDay >= CurrentDay))
                 {
                     return;
                 }

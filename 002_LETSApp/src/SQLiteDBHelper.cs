@@ -111,7 +111,7 @@ namespace LETSApp
         /// The connection is not disposed here. It closes only when the caller disposes or closes
         /// the returned reader, because of CloseConnection.
         /// </summary>
-        public SQLiteDataReader ExecuteReader(String sql, SQLiteParameter[] parameters)
+        public SQLiteDataReader ExecuteReader(String sql, SQLiteParameter[] parameters = null)
         {
             SQLiteConnection connection =
                 new SQLiteConnection(this.connectionString());
