@@ -317,7 +317,23 @@ namespace LETSApp
 
         private static Process[] getProcesses(string exe)
         {
-            return Process.GetProcessesByName(Path.GetFileNameWithoutExtension(exe));
+            List<Process> list = new List<Process>(Process.GetProcessesByName(Path.GetFileNameWithoutExtension(exe)));
+            // Mono で動くプログラムはプロセス名が mono になるので、コマンドラインの exe 名で探す
+            foreach (Process p in Process.GetProcesses())
+            {
+                try
+                {
+                    if (p.ProcessName.StartsWith("mono") && File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0').Any(a => Path.GetFileName(a) == Path.GetFileName(exe)))
+                    {
+                        list.Add(p);
+                    }
+                }
+                catch (Exception)
+                {
+                    // 終了したプロセス
+                }
+            }
+            return list.ToArray();
         }
 
         /// <summary>

@@ -103,7 +103,8 @@ namespace LETSApp
         {
             try
             {
-                // IPCの設定です。
+                // IPCの設定です。（終了通知を UI スレッドに渡すためのハンドルを作成）
+                CreateHandle();
                 ChannelServices.RegisterChannel(new IpcServerChannel("LETSApp"), false);
                 _IpcSend = new IpcObject();
                 _IpcSend._sendEvent += ipcProcessKill;
@@ -117,8 +118,12 @@ namespace LETSApp
 
         private void ipcProcessKill()
         {
-            notifyIcon.Visible = false;
-            Application.Exit();
+            // 受信したリモートのスレッドから UI スレッドに移して終了する
+            Invoke((MethodInvoker)delegate
+            {
+                notifyIcon.Visible = false;
+                Application.Exit();
+            });
         }
 
         #endregion
