@@ -285,25 +285,34 @@ namespace LETSApp
             }
             foreach (Process p in getProcesses(Const.EXE_LETS_APP).Where(p => p.Id != myId))
             {
-                if (!p.WaitForExit(10000))
+                // 終了を 10 秒待つ（Mono の WaitForExit は自分が起動していないプロセスを待たないので確認しながら待つ）
+                for (int i = 0; i < 100 && !p.HasExited; i++)
                 {
-                    p.Kill();
+                    System.Threading.Thread.Sleep(100);
                 }
+                killProcess(p);
             }
             foreach (string exe in LETS_PROCESS)
             {
                 foreach (Process p in getProcesses(exe))
                 {
-                    try
-                    {
-                        p.Kill();
-                        p.WaitForExit();
-                    }
-                    catch (Exception ex)
-                    {
-                        Log.Debug(ex.Message);
-                    }
+                    killProcess(p);
                 }
+            }
+        }
+
+        private static void killProcess(Process p)
+        {
+            try
+            {
+                if (!p.HasExited)
+                {
+                    p.Kill();
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Debug(ex.Message);
             }
         }
 

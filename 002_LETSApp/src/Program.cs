@@ -548,7 +548,12 @@ namespace LETSApp
             try
             {
                 Log.Debug("アップデート前exeの終了待ち...");
-                Process.GetProcessById(pid).WaitForExit();
+                // Mono の WaitForExit は自分が起動していないプロセスを待たないので、終了を確認しながら待つ
+                Process oldProcess = Process.GetProcessById(pid);
+                while (!oldProcess.HasExited)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
                 Log.Debug("アップデート前exeが終了しました。");
             }
             catch (ArgumentException)
