@@ -2416,7 +2416,7 @@ namespace LETSApp
                 try
                 {
                     new Uri(_path);
-                    Process.Start(_path);
+                    mOpenURL(_path);
                 }
                 catch (UriFormatException ex)
                 {
@@ -2469,6 +2469,21 @@ namespace LETSApp
             }
 
         }
+        /// <summary>
+        /// URL を既定のブラウザで開きます（Mono はシェル実行で URL を開けないため xdg-open に渡す）。
+        /// </summary>
+        public static void mOpenURL(string url)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                Process.Start("xdg-open", "\"" + url + "\"");
+            }
+            else
+            {
+                Process.Start(url);
+            }
+        }
+
         private void toolStripMenuItemLetsHelp_Click(object sender, EventArgs e)
         {
             string _path = string.Empty;
@@ -2481,7 +2496,7 @@ namespace LETSApp
                 try
                 {
                     new Uri(_path);
-                    Process.Start(_path);
+                    mOpenURL(_path);
                 }
                 catch (UriFormatException ex)
                 {

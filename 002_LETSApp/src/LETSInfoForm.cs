@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Windows.Forms;
 
 namespace LETSApp
@@ -37,7 +36,7 @@ namespace LETSApp
             NotificationModel model = lstNotification.SelectedItem as NotificationModel;
             if (model != null && !string.IsNullOrEmpty(model.url))
             {
-                Process.Start(model.url);
+                HideForm.mOpenURL(model.url);
             }
         }
 

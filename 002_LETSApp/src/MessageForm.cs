@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -58,7 +57,7 @@ namespace LETSApp
         {
             if (!string.IsNullOrEmpty(mNotification.url))
             {
-                Process.Start(mNotification.url);
+                HideForm.mOpenURL(mNotification.url);
             }
         }
 

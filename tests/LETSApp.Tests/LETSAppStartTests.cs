@@ -161,41 +161,32 @@ namespace LETSApp.Tests
                 Directory.CreateDirectory(Util.getPath(Const.App.LETSFujin));
                 Directory.CreateDirectory(Util.getPath(Const.App.LETSFontACE));
                 Directory.CreateDirectory(Util.getPath(Const.App.FontInstaller));
-                string path = Environment.GetEnvironmentVariable("PATH");
-                Environment.SetEnvironmentVariable("PATH", Path.Combine(Repo, "stubs", "bin") + ":" + path);
-                try
+                // install() from just behind the key entry (libfExecRaijin(LETSKeyInput) answered LETS)
+                var rst = Const.LETSType.LETS;
+                using (LicenseInfoForm objLif = new LicenseInfoForm())
                 {
-                    // install() from just behind the key entry (libfExecRaijin(LETSKeyInput) answered LETS)
-                    var rst = Const.LETSType.LETS;
-                    using (LicenseInfoForm objLif = new LicenseInfoForm())
-                    {
-                        objLif.SetLETSType = rst;
-                        objLif.ShowDialog();
-                    }
-                    using (DownloadForm objF2 = new DownloadForm())
-                    {
-                        objF2.SetFontInstallerDownload = true;
-                        objF2.SetInstall = true;
-                        objF2.SetInstallActiveLETSType = rst;
-                        var args = new object[] { new FLAXLibWrapper(), null };
-                        Assert.True((bool)Call(PROGRAM, "GetURLS", args));
-                        objF2.SetPathList = (List<string>)args[1];
-                        Assert.Equal(DialogResult.OK, objF2.ShowDialog());
-
-                        string copyCmd = string.Join(" + ", objF2.GetSaveSplitFileList().Select(p => "\"" + p + "\""));
-                        Process process = new Process();
-                        process.StartInfo.FileName = "cmd";
-                        process.StartInfo.Arguments = "/C copy /b " + copyCmd
-                            + " \"" + Path.Combine(Util.getPath(Const.App.LETSFujin), "IFCat.dat") + "\"";
-                        process.StartInfo.RedirectStandardOutput = true;
-                        process.StartInfo.UseShellExecute = false;
-                        process.Start();
-                        process.WaitForExit();
-                    }
+                    objLif.SetLETSType = rst;
+                    objLif.ShowDialog();
                 }
-                finally
+                using (DownloadForm objF2 = new DownloadForm())
                 {
-                    Environment.SetEnvironmentVariable("PATH", path);
+                    objF2.SetFontInstallerDownload = true;
+                    objF2.SetInstall = true;
+                    objF2.SetInstallActiveLETSType = rst;
+                    var args = new object[] { new FLAXLibWrapper(), null };
+                    Assert.True((bool)Call(PROGRAM, "GetURLS", args));
+                    objF2.SetPathList = (List<string>)args[1];
+                    Assert.Equal(DialogResult.OK, objF2.ShowDialog());
+
+                    string copyCmd = string.Join(" + ", objF2.GetSaveSplitFileList().Select(p => "\"" + p + "\""));
+                    Process process = new Process();
+                    process.StartInfo.FileName = "cmd";
+                    process.StartInfo.Arguments = "/C copy /b " + copyCmd
+                        + " \"" + Path.Combine(Util.getPath(Const.App.LETSFujin), "IFCat.dat") + "\"";
+                    process.StartInfo.RedirectStandardOutput = true;
+                    process.StartInfo.UseShellExecute = false;
+                    process.Start();
+                    process.WaitForExit();
                 }
 
                 Assert.StartsWith("LicenseInfoForm: ", dialogs.All);

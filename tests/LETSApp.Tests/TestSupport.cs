@@ -20,6 +20,24 @@ namespace LETSApp.Tests
         public static string SetupDir { get { return Path.Combine(Repo, "001_LETSApp", "bin", Config, "net48"); } }
         public static string AppDir { get { return Path.Combine(Repo, "002_LETSApp", "bin", Config, "net48"); } }
 
+        /// <summary>Where the system's URL opener (xdg-open, which Mono calls for Process.Start(url)) writes the URLs it opens.</summary>
+        public static readonly string OpenedUrls = Path.Combine(Path.GetTempPath(), "letstest-bin", "opened-urls.txt");
+
+        static TestSupport()
+        {
+            string bin = Path.GetDirectoryName(OpenedUrls);
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + OpenedUrls + "'\n");
+            Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Path.Combine(Repo, "stubs", "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        }
+
+        public static string[] Opened()
+        {
+            WaitFor(() => File.Exists(OpenedUrls), 5000);
+            return File.Exists(OpenedUrls) ? File.ReadAllLines(OpenedUrls) : new string[0];
+        }
+
         /// <summary>A fresh LocalApplicationData (and temp folder for the programs run by the test); no server answers.</summary>
         public static string NewHome()
         {
@@ -27,6 +45,7 @@ namespace LETSApp.Tests
             Directory.CreateDirectory(Path.Combine(home, "tmp"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             Environment.SetEnvironmentVariable("LETS_SERVER_DIR", null);
+            File.Delete(OpenedUrls);
             return home;
         }
 
@@ -165,7 +184,7 @@ namespace LETSApp.Tests
             {
                 // the hidden owners of message boxes, progress windows and pop-ups still fading in are left alone
                 if (form is HideForm || !form.Visible || mHandled.Contains(form) || form.GetType() == typeof(Form)
-                    || form is DownloadForm || form is ProgressForm || form.Opacity < 1)
+                    || form is DownloadForm || form is ProgressForm || form.Opacity < 1 || form.GetType().Name == "BalloonWindow")
                 {
                     continue;
                 }
