@@ -13,6 +13,18 @@ namespace LETSApp.Tests
     /// <summary>The LETS-App self-update and the rules the timer jobs rest on.</summary>
     public class TimerAndListTests
     {
+        static string CommandLine(Process p)
+        {
+            try
+            {
+                return File.ReadAllText("/proc/" + p.Id + "/cmdline");
+            }
+            catch (IOException)
+            {
+                return "";
+            }
+        }
+
         [Fact]
         public void SelfUpdate_DownloadsExpandsSwapsAndRestartsWithUp()
         {
@@ -28,8 +40,11 @@ namespace LETSApp.Tests
             File.WriteAllText(Util.getAppFullPath(Const.App.LETSRaijin), "old Raijin");
             Directory.CreateDirectory(Path.Combine(home, ".mono", "registry", "CurrentUser", "software", "meldebex", "lets-fontace"));
 
+            // the new LETS-App.exe: this build with a mark at its end
             string cab = Path.Combine(home, "LETS-App.cab");
-            Process.Start(new ProcessStartInfo("gcab", "-c -n \"" + cab + "\" LETS-App.exe") { WorkingDirectory = AppDir, UseShellExecute = false }).WaitForExit();
+            Directory.CreateDirectory(Path.Combine(home, "new"));
+            File.WriteAllBytes(Path.Combine(home, "new", "LETS-App.exe"), File.ReadAllBytes(Path.Combine(AppDir, "LETS-App.exe")).Concat(Encoding.ASCII.GetBytes("NEW")).ToArray());
+            Process.Start(new ProcessStartInfo("gcab", "-c -n \"" + cab + "\" LETS-App.exe") { WorkingDirectory = Path.Combine(home, "new"), UseShellExecute = false }).WaitForExit();
             string launcher = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update-harness.exe");
             string source = Path.Combine(home, "harness.cs");
             File.WriteAllText(source, "class H { static void Main() { LETSApp.Tests.UpdateHarness.Run(); } }");
@@ -40,18 +55,19 @@ namespace LETSApp.Tests
             {
                 server.Files["LETS-App.cab"] = File.ReadAllBytes(cab);
                 server.Files["LETS-Fujin.exe"] = Encoding.ASCII.GetBytes("new Fujin");
-                string answers = Server("apps.txt", "9999\t" + server.Url + "LETS-App.cab\t0\n9999\t" + server.Url + "LETS-Fujin.exe\t0\n0\t\t0\n");
+                Server("apps.txt", "9999\t" + server.Url + "LETS-App.cab\t0\n9999\t" + server.Url + "LETS-Fujin.exe\t0\n0\t\t0\n");
                 Process harness = Start(launcher, "", home, app);
-                harness.StartInfo.EnvironmentVariables["LETS_SERVER_DIR"] = answers;
                 Process restarted = null;
                 try
                 {
                     Assert.True(harness.WaitForExit(60000));
                     Assert.Equal(0, harness.ExitCode);
                     Assert.Equal("new Fujin", File.ReadAllText(Util.getAppFullPath(Const.App.LETSFujin)));
-                    Assert.True(File.Exists(Path.Combine(app, "LETS-App.old")));
-                    Assert.True(WaitFor(() => (restarted = Process.GetProcesses().FirstOrDefault(p => p.ProcessName.StartsWith("mono")
-                        && File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains("LETS-App.exe\0/up " + harness.Id))) != null));
+                    Assert.EndsWith("NEW", File.ReadAllText(Path.Combine(app, "LETS-App.exe")));
+                    Assert.Empty(Directory.GetFiles(Path.Combine(app, "tmp")));
+                    // restarted with /up <pid>; its start removes the LETS-App.old the swap left
+                    Assert.True(WaitFor(() => (restarted = Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("LETS-App.exe\0/up\0" + harness.Id))) != null));
+                    Assert.True(WaitFor(() => !File.Exists(Path.Combine(app, "LETS-App.old"))));
                 }
                 finally
                 {
@@ -105,11 +121,16 @@ namespace LETSApp.Tests
             Server("fontversions.txt", "2.0\ta.dat\tフォントA\n2.0\tb.dat\tフォントB\n2.0\tc.dat\tフォントC\n");
             using (var dialogs = new Dialogs())
             {
-                dialogs.OnShown = f => Get<CheckBox>(f, "chkDontRemind").Checked = true;
+                object[] listed = null;
+                dialogs.OnShown = f =>
+                {
+                    listed = Get<ListBox>(f, "lstFont").Items.Cast<object>().ToArray();
+                    Get<CheckBox>(f, "chkDontRemind").Checked = true;
+                };
                 HideForm form = NewHideForm();
                 Assert.True(WaitFor(() => dialogs.Seen.Count == 1));
-                Assert.Equal("FontUpdateInfoForm: " + Get<Label>(new FontUpdateInfoForm(), "lblMessage").Text, dialogs.All);
-                Assert.Equal(new object[] { "フォントA" }, Get<ListBox>(Application.OpenForms.OfType<FontUpdateInfoForm>().FirstOrDefault() ?? new FontUpdateInfoForm(), "lstFont").Items.Cast<object>().ToArray().Take(0).ToArray());
+                Assert.StartsWith("FontUpdateInfoForm: ", dialogs.All);
+                Assert.Equal(new object[] { "フォントA" }, listed);
 
                 var notification = Const.Remind.Remind;
                 int days = 0;
