@@ -2469,6 +2469,7 @@ namespace LETSApp
             }
 
         }
+
         /// <summary>
         /// URL を既定のブラウザで開きます（Mono はシェル実行で URL を開けないため xdg-open に渡す）。
         /// </summary>
