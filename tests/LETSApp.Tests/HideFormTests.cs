@@ -249,6 +249,14 @@ namespace LETSApp.Tests
                 Assert.True(WaitFor(() => File.Exists(Util.getAppFullPath(Const.App.LETSFontACE))));
                 Assert.Equal("new FontACE", File.ReadAllText(Util.getAppFullPath(Const.App.LETSFontACE)));
                 Assert.Equal("UpdateForm: " + Message.MSG_UPDATE_TOOL, dialogs.All);
+
+                // a forced update asks with a Yes/No message box instead
+                server.Files["LETS-FontACE.exe"] = Encoding.ASCII.GetBytes("forced FontACE");
+                Server("tools.txt", (int)Const.ToolID.FontACE + "\t9999\t" + server.Url + "LETS-FontACE.exe\t1\n");
+                Set(form, "_curTimerCheckDate1", DateTime.Now.AddHours(-3));
+                Call(form, "MyClock", null, EventArgs.Empty);
+                Assert.Equal("forced FontACE", File.ReadAllText(Util.getAppFullPath(Const.App.LETSFontACE)));
+                Assert.Equal("MessageBoxForm: " + Message.MSG_M30, dialogs.Seen[1]);
             }
         }
 
