@@ -226,6 +226,7 @@ namespace LETSApp.Tests
 
             Server("site.txt", "http://site.example/lets\nhttp://site.example/help\n");
             Call(form, "toolStripMenuItemUpdateCheck_Click", null, EventArgs.Empty);
+            Assert.True(WaitFor(() => Opened().Length == 1));
             Call(form, "toolStripMenuItemLetsHelp_Click", null, EventArgs.Empty);
             Assert.True(WaitFor(() => Opened().Length == 2));
             Assert.Equal(new[] { "http://site.example/lets", "http://site.example/help" }, Opened());

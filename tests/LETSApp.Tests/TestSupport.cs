@@ -34,7 +34,7 @@ namespace LETSApp.Tests
 
         public static string[] Opened()
         {
-            WaitFor(() => File.Exists(OpenedUrls), 5000);
+            WaitFor(() => File.Exists(OpenedUrls) && new FileInfo(OpenedUrls).Length > 0, 5000);
             return File.Exists(OpenedUrls) ? File.ReadAllLines(OpenedUrls) : new string[0];
         }
 
