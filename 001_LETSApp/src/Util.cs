@@ -161,11 +161,11 @@ namespace LETSApp
                 return Const.Tool.GlyfPick;
             }
             string prefix = (type == Const.LETSType.LETS ? "FW" : type.ToString()) + "LETS";
-            Const.Tool tool;
             if (app == Const.App.FontUnInstaller)
             {
                 return (Const.Tool)Enum.Parse(typeof(Const.Tool), prefix + "Uninstaller");
             }
+            Const.Tool tool;
             if (!Enum.TryParse(prefix + format + "Installer", out tool))
             {
                 // 方正 LETS は TrueType インストーラのみ

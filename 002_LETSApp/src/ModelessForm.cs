@@ -30,7 +30,6 @@ namespace LETSApp
 
         private bool mOKState = false;
         private bool mCancelState = false;
-        private bool mCancelBtnDisp = true;
 
         private IContainer components = null;
         private Label lblMessage;
@@ -86,10 +85,10 @@ namespace LETSApp
             get { return mCancelState; }
         }
 
-        /// <summary>キャンセルボタンを表示しているか</summary>
+        /// <summary>キャンセルボタンを表示しているか（どの表示でも表示する）</summary>
         public bool mGetCancelBtnDisp
         {
-            get { return mCancelBtnDisp; }
+            get { return true; }
         }
 
         private void btnOK_Click(object sender, EventArgs e)

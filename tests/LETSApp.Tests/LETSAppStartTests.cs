@@ -15,25 +15,6 @@ namespace LETSApp.Tests
     {
         static readonly Type PROGRAM = typeof(HideForm).Assembly.GetType("LETSApp.Program");
 
-        /// <summary>What the setup leaves: the installed LETS-App, LETS-Fujin/Raijin and (optionally) the registry key.</summary>
-        static string Install(string home, bool registryKey = true)
-        {
-            string app = Util.getPath(Const.App.LETSApp);
-            Directory.CreateDirectory(app);
-            foreach (string file in Directory.GetFiles(AppDir))
-            {
-                File.Copy(file, Path.Combine(app, Path.GetFileName(file)));
-            }
-            Directory.CreateDirectory(Util.getPath(Const.App.LETSFujin));
-            File.WriteAllText(Util.getAppFullPath(Const.App.LETSFujin), "");
-            File.WriteAllText(Util.getAppFullPath(Const.App.LETSRaijin), "");
-            if (registryKey)
-            {
-                Directory.CreateDirectory(Path.Combine(home, ".mono", "registry", "CurrentUser", "software", "meldebex", "lets-fontace"));
-            }
-            return Util.getAppFullPath(Const.App.LETSApp);
-        }
-
         static string LogOf(string home)
         {
             string log = Path.Combine(home, "tmp", "LETS-App.txt");

@@ -49,6 +49,25 @@ namespace LETSApp.Tests
             return home;
         }
 
+        /// <summary>What the setup leaves: the installed LETS-App, LETS-Fujin/Raijin and (optionally) the registry key.</summary>
+        public static string Install(string home, bool registryKey = true)
+        {
+            string app = Util.getPath(Const.App.LETSApp);
+            Directory.CreateDirectory(app);
+            foreach (string file in Directory.GetFiles(AppDir))
+            {
+                File.Copy(file, Path.Combine(app, Path.GetFileName(file)));
+            }
+            Directory.CreateDirectory(Util.getPath(Const.App.LETSFujin));
+            File.WriteAllText(Util.getAppFullPath(Const.App.LETSFujin), "");
+            File.WriteAllText(Util.getAppFullPath(Const.App.LETSRaijin), "");
+            if (registryKey)
+            {
+                Directory.CreateDirectory(Path.Combine(home, ".mono", "registry", "CurrentUser", "software", "meldebex", "lets-fontace"));
+            }
+            return Util.getAppFullPath(Const.App.LETSApp);
+        }
+
         /// <summary>Writes server answers (file name, lines) and points LETS_SERVER_DIR at them.</summary>
         public static string Server(params string[] fileAndLines)
         {

@@ -29,16 +29,7 @@ namespace LETSApp.Tests
         public void SelfUpdate_DownloadsExpandsSwapsAndRestartsWithUp()
         {
             string home = NewHome();
-            string app = Util.getPath(Const.App.LETSApp);
-            Directory.CreateDirectory(app);
-            foreach (string file in Directory.GetFiles(AppDir))
-            {
-                File.Copy(file, Path.Combine(app, Path.GetFileName(file)));
-            }
-            Directory.CreateDirectory(Util.getPath(Const.App.LETSFujin));
-            File.WriteAllText(Util.getAppFullPath(Const.App.LETSFujin), "old Fujin");
-            File.WriteAllText(Util.getAppFullPath(Const.App.LETSRaijin), "old Raijin");
-            Directory.CreateDirectory(Path.Combine(home, ".mono", "registry", "CurrentUser", "software", "meldebex", "lets-fontace"));
+            string app = Path.GetDirectoryName(Install(home));
 
             // the new LETS-App.exe: this build with a mark at its end
             string cab = Path.Combine(home, "LETS-App.cab");
