@@ -156,11 +156,15 @@ namespace LETSApp.Tests
             target.GetType().GetField(name, ANY).SetValue(target, value);
         }
 
-        /// <summary>LETS-App's resident form, made as Program does, with its IPC channel closed again.</summary>
+        /// <summary>
+        /// LETS-App's resident form, made as Program does, with its IPC channel closed again and its one-minute
+        /// timer stopped: the tests drive MyClock themselves, and a form left from another test must not.
+        /// </summary>
         public static HideForm NewHideForm()
         {
             Directory.CreateDirectory(Util.getPath(Const.App.LETSFujin));
             var form = new HideForm();
+            Get<System.Windows.Forms.Timer>(form, "_timer").Stop();
             foreach (var channel in System.Runtime.Remoting.Channels.ChannelServices.RegisteredChannels)
             {
                 System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(channel);
