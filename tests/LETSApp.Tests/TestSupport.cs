@@ -157,14 +157,17 @@ namespace LETSApp.Tests
         }
 
         /// <summary>
-        /// LETS-App's resident form, made as Program does, with its IPC channel closed again and its one-minute
-        /// timer stopped: the tests drive MyClock themselves, and a form left from another test must not.
+        /// LETS-App's resident form, made as Program does, with its IPC channel closed again, its one-minute
+        /// timer stopped and neither check due (the start offsets them at random): the tests drive MyClock
+        /// themselves, moving back the clock of the check they want, and a form left from another test must not.
         /// </summary>
         public static HideForm NewHideForm()
         {
             Directory.CreateDirectory(Util.getPath(Const.App.LETSFujin));
             var form = new HideForm();
             Get<System.Windows.Forms.Timer>(form, "_timer").Stop();
+            Set(form, "_curTimerCheckDate1", DateTime.Now);
+            Set(form, "_curTimerCheckDate2", DateTime.Now);
             foreach (var channel in System.Runtime.Remoting.Channels.ChannelServices.RegisteredChannels)
             {
                 System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(channel);
