@@ -2591,7 +2591,15 @@ namespace LETSApp
                 else
                 {
                     var mi = typeof(NotifyIcon).GetMethod("ShowContextMenu",BindingFlags.Instance | BindingFlags.NonPublic);
-                    mi.Invoke(notifyIcon, null);
+                    if (mi != null)
+                    {
+                        mi.Invoke(notifyIcon, null);
+                    }
+                    else
+                    {
+                        // Mono の NotifyIcon には ShowContextMenu がないので、右クリックと同じくカーソル位置に表示する
+                        contextMenuStrip.Show(Cursor.Position);
+                    }
                 }
                 this.isFirstClick = true;
                 this.isDoubleClick = false;
