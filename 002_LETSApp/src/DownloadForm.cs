@@ -489,6 +489,8 @@ namespace LETSApp
                     Log.Release("DownloadProxyAuthenticationErr:" + e.Error.Message);
                     mProxy = true;
                     mCurrent--;
+                    // 再試行で同じ保存先が二重に登録されないよう、失敗した分を外す
+                    mQuickMenuFujinRaijinInstallPathList.Remove(mSavePath);
                     mDownloadFileList.Add(mLastDownloadFile);
                     mSaveFileList.Add(mLastSaveFile);
                     if (!noCredentials)
