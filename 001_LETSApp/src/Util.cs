@@ -23,7 +23,7 @@ namespace LETSApp
         private static readonly string[] LETS_PROCESS = { Const.EXE_FUJIN, Const.EXE_RAIJIN, Const.EXE_FONTACE, Const.EXE_REFACE, Const.EXE_GLYFPICK };
 
         /// <summary>
-        /// フォルダ（LETSFontInfo, FACEFontInfo はファイル）のフルパスを取得します。
+        /// フォルダ（LETSFontInfo はファイル）のフルパスを取得します。
         /// LocalApplicationData 配下に置くため、管理者でなくても書き込めます。
         /// </summary>
         public static string getPath(Const.App app)
@@ -40,18 +40,15 @@ namespace LETSApp
                 case Const.App.FontInstaller:
                 case Const.App.FontUnInstaller:
                 case Const.App.LETSFontUnInstaller:
-                    // ダウンロードしたインストーラとアンインストーラは同じフォルダに置かれる
-                    return Path.Combine(root, "FontInstaller");
                 case Const.App.LETSGlyfPick:
-                    return Path.Combine(root, "GlyfPick");
+                    // ダウンロードしたインストーラ、アンインストーラと GlyfPick は同じフォルダに置かれる
+                    return Path.Combine(root, "FontInstaller");
                 case Const.App.UnInstall:
                     return root;
                 case Const.App.LETSFontFolder:
                     return Path.Combine(localData, Const.FOLDER_FW, Const.LETS_FONT_FOLDER);
                 case Const.App.LETSFontInfo:
                     return Path.Combine(getPath(Const.App.LETSFujin), Const.LETS_FONT_INFO);
-                case Const.App.FACEFontInfo:
-                    return Path.Combine(getPath(Const.App.LETSFujin), toLocalPath(Const.FACE_FONT_INFO));
                 case Const.App.DebugLog:
                 case Const.App.ReleaseLog:
                     return Path.GetTempPath();
@@ -85,7 +82,6 @@ namespace LETSApp
                 case Const.App.LETSGlyfPick: exe = Const.EXE_GLYFPICK; break;
                 case Const.App.Reface: exe = Const.EXE_REFACE; break;
                 case Const.App.UnInstall: exe = Const.EXE_UNINSTALL; break;
-                case Const.App.LETSFontUnInstaller: exe = Const.EXE_LETSUninstaller; break;
                 default: exe = Const.EXE_FONTACE; break;
             }
             return Path.Combine(getPath(app), exe);
@@ -106,9 +102,6 @@ namespace LETSApp
         {
             switch (tool)
             {
-                case Const.Tool.LETSApp: return getFileVersion(Const.App.LETSApp);
-                case Const.Tool.LETSFujin: return getFileVersion(Const.App.LETSFujin);
-                case Const.Tool.LETSRaijin: return getFileVersion(Const.App.LETSRaijin);
                 case Const.Tool.LETSFontACE: return getFileVersion(Const.App.LETSFontACE);
                 case Const.Tool.Reface: return getFileVersion(Const.App.Reface);
                 case Const.Tool.GlyfPick: return getFileVersion(Const.App.LETSGlyfPick);

@@ -63,7 +63,6 @@ namespace System.Management
             internal OwnerObject(string user)
             {
                 mProperties["User"] = user;
-                mProperties["ReturnValue"] = 0u;
             }
         }
     }
