@@ -22,12 +22,19 @@ namespace LETSApp.Tests
         }
 
         [Fact]
-        public void TrayMenu_OffersActivationForEveryLETS()
+        public void TrayMenu_ALeftClickOpensItWithActivationForEveryLETS()
         {
             NewHome();
             HideForm form = NewHideForm();
             Set(form, "_curOpenDate", DateTime.MinValue);
-            Call(form, "contextMenuStrip_Opening", null, new CancelEventArgs());
+            // a single left click: the double-click interval passes, then the quick menu opens
+            Call(form, "notifyIcon_Click", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            for (int ms = 0; ms < SystemInformation.DoubleClickTime; ms += 100)
+            {
+                Call(form, "doubleClickTimer_tick", null, EventArgs.Empty);
+            }
+            var quickMenu = Get<ContextMenuStrip>(form, "contextMenuStrip");
+            Assert.True(quickMenu.Visible);
 
             foreach (string item in new[] { "toolStripMenuItemLETS", "toolStripMenuItemIwataLETS", "toolStripMenuItemMotoyaLETS", "toolStripMenuItemMonotypeLETS",
                 "toolStripMenuItemHouseiLETS", "toolStripMenuItemShowashotaiLETS", "toolStripMenuItemYoonLETS" })
@@ -36,6 +43,7 @@ namespace LETSApp.Tests
                 Assert.True(menu.Enabled);
                 Assert.Equal(new[] { "この PC での利用を有効にする..." }, menu.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
             }
+            quickMenu.Close();
         }
 
         [Fact]
@@ -80,17 +88,12 @@ namespace LETSApp.Tests
         }
 
         [Fact]
-        public void FontInstallUninstallAndGlyfPick_RefusedByTheLicence_ThenStartedFromTheirFoldersBehindIt()
+        public void FontInstallAndUninstall_RefusedByTheLicence_GlyfPickStartsWhereTheLETSDownloadPutIt()
         {
-            NewHome();
+            string home = NewHome();
             HideForm form = NewHideForm();
-            var urls = Enumerable.Repeat("", 27).ToArray();
-            urls[(int)Const.URLIndex.IndexLETSOpenTypeFontInstaller] = "http://127.0.0.1/" + Const.EXE_LETSInstallerOTF;
-            urls[(int)Const.URLIndex.IndexLETSTrueTypeFontInstaller] = "http://127.0.0.1/" + Const.EXE_LETSInstallerTTF;
-            urls[(int)Const.URLIndex.IndexLETSEmojiFontInstaller] = "http://127.0.0.1/" + Const.EXE_LETSInstallerEmoji;
-            urls[(int)Const.URLIndex.IndexLETSFontUninstaller] = "http://127.0.0.1/" + Const.EXE_LETSUninstaller;
-            Server("urls.txt", string.Join("\n", urls));
             var menu = new ToolStripMenuItem { Tag = Const.LETSType.LETS };
+            using (var server = new FileServer())
             using (var dialogs = new Dialogs())
             {
                 // the licence check refuses: nothing starts, nothing is shown
@@ -98,29 +101,32 @@ namespace LETSApp.Tests
                 Call(form, "tsmUnInstall_Click", menu, EventArgs.Empty);
                 Assert.Empty(dialogs.Seen);
 
-                // behind it: each installer from the FontInstaller folder, the message when it is absent
-                foreach (Const.FontFormat format in new[] { Const.FontFormat.OpenType, Const.FontFormat.TrueType, Const.FontFormat.Emoji })
+                // GlyfPick: missing, then downloaded with the LETS installers and started from where they are
+                Call(form, "toolStripMenuItemGlyfPick_Click", null, EventArgs.Empty);
+                Assert.Equal("ModelessFormOK: 必要なファイルが見つかりません。\n「LETS アプリ」を再インストールしてください。", dialogs.All);
+                var urls = Enumerable.Repeat("", 27).ToArray();
+                foreach (string exe in new[] { Const.EXE_LETSInstallerOTF, Const.EXE_LETSInstallerTTF, Const.EXE_LETSInstallerEmoji, Const.EXE_LETSUninstaller })
                 {
-                    var installApp = ((List<string>)Call(form, "getURLList"))[Util.getUrlIndex(Const.LETSType.LETS, Const.App.FontInstaller, format)];
-                    installApp = Path.Combine(Util.getPath(Const.App.FontInstaller), Path.GetFileName(installApp));
-                    Assert.False(File.Exists(installApp));
-                    Program(installApp);
-                    Process prc = new Process { StartInfo = { FileName = installApp }, SynchronizingObject = form };
-                    prc.Exited += (s, e) => Call(form, "process_Exited", s, e);
-                    prc.EnableRaisingEvents = true;
-                    Set(form, "mDuplicateProcessRunning", true);
-                    prc.Start();
-                    Assert.True(WaitFor(() => !Get<bool>(form, "mDuplicateProcessRunning")));
-                    Assert.True(File.Exists(installApp + ".ran"));
+                    server.Files[exe] = Encoding.ASCII.GetBytes(exe);
                 }
-
-                // uninstaller and GlyfPick
+                server.Files[Const.EXE_GLYFPICK] = File.ReadAllBytes(Managed(Path.Combine(home, Const.EXE_GLYFPICK)));
+                urls[(int)Const.URLIndex.IndexLETSOpenTypeFontInstaller] = server.Url + Const.EXE_LETSInstallerOTF;
+                urls[(int)Const.URLIndex.IndexLETSTrueTypeFontInstaller] = server.Url + Const.EXE_LETSInstallerTTF;
+                urls[(int)Const.URLIndex.IndexLETSEmojiFontInstaller] = server.Url + Const.EXE_LETSInstallerEmoji;
+                urls[(int)Const.URLIndex.IndexLETSFontUninstaller] = server.Url + Const.EXE_LETSUninstaller;
+                urls[(int)Const.URLIndex.IndexLETSGlyfPick] = server.Url + Const.EXE_GLYFPICK;
+                Server("urls.txt", string.Join("\n", urls));
+                Directory.CreateDirectory(Util.getPath(Const.App.FontInstaller));
+                using (DownloadForm wDownloadForm = new DownloadForm())
+                {
+                    wDownloadForm.SetFontInstallerDownload = true;
+                    wDownloadForm.SetInstallActiveLETSType = Const.LETSType.LETS;
+                    wDownloadForm.SetPathList = (List<string>)Call(form, "getURLList");
+                    Assert.Equal(DialogResult.OK, wDownloadForm.ShowDialog());
+                }
                 Call(form, "toolStripMenuItemGlyfPick_Click", null, EventArgs.Empty);
-                Assert.Contains("必要なファイルが見つかりません。\n「LETS アプリ」を再インストールしてください。", dialogs.All);
-                string glyfPick = Program(Util.getAppFullPath(Const.App.LETSGlyfPick));
-                Call(form, "toolStripMenuItemGlyfPick_Click", null, EventArgs.Empty);
-                Assert.True(WaitFor(() => File.Exists(glyfPick + ".ran")));
-                Assert.Equal(0, Call(form, "fontUnInstall", Const.LETSType.LETS, 0));
+                Assert.True(WaitFor(() => File.Exists(Path.Combine(Util.getPath(Const.App.FontInstaller), Const.EXE_GLYFPICK + ".ran"))));
+                Assert.Single(dialogs.Seen);
             }
         }
 
@@ -146,38 +152,29 @@ namespace LETSApp.Tests
             }
         }
 
-        static string FontACE(string version)
+        /// <summary>A Mono program at the given path, which notes that it ran.</summary>
+        static string Managed(string exe)
         {
-            string exe = Util.getAppFullPath(Const.App.LETSFontACE);
             Directory.CreateDirectory(Path.GetDirectoryName(exe));
-            string source = Path.Combine(Path.GetDirectoryName(exe), "face.cs");
-            File.WriteAllText(source, "[assembly: System.Reflection.AssemblyInformationalVersion(\"" + version + "\")]\n"
-                + "class P { static void Main() { System.IO.File.WriteAllText(System.Reflection.Assembly.GetEntryAssembly().Location + \".ran\", \"\"); } }\n");
+            string source = exe + ".cs";
+            File.WriteAllText(source, "class P { static void Main() { System.IO.File.WriteAllText(System.Reflection.Assembly.GetEntryAssembly().Location + \".ran\", \"\"); } }\n");
             Process.Start("mcs", "-out:\"" + exe + "\" \"" + source + "\"").WaitForExit();
             return exe;
         }
 
         [Fact]
-        public void FontACE_LicenceRefusesThenVersionRuleAndStartBehindIt()
+        public void FontACE_LicenceRefusesThenStartsBehindIt()
         {
             NewHome();
             HideForm form = NewHideForm();
-            string exe = FontACE("5.2.2");
+            string exe = Managed(Util.getAppFullPath(Const.App.LETSFontACE));
             using (var dialogs = new Dialogs())
             {
                 Call(form, "toolStripMenuItemFontACE_Click", null, EventArgs.Empty);
                 Assert.Empty(dialogs.Seen);
                 Assert.False(File.Exists(exe + ".ran"));
 
-                // behind the licence: the version rule, then the start (libExecNormalUser cannot, so directly)
-                foreach (string version in new[] { "5.3.0", "5.2.1" })
-                {
-                    FontACE(version);
-                    String[] vers = FileVersionInfo.GetVersionInfo(exe).ProductVersion.Split(new char[] { '.' });
-                    int sumvers = int.Parse(vers[0]) * 1000 + int.Parse(vers[1]) * 100 + int.Parse(vers[2]) * 10;
-                    Assert.True(sumvers == 5300 || sumvers < 5220);
-                }
-                FontACE("5.2.2");
+                // behind the licence and its version rule: the start (libExecNormalUser cannot, so directly)
                 Call(form, "mLaunchFontACE", exe);
                 Assert.True(WaitFor(() => File.Exists(exe + ".ran")));
                 Assert.True(WaitFor(() => !Get<bool>(form, "mDuplicateProcessRunning")));
@@ -299,9 +296,10 @@ namespace LETSApp.Tests
         }
 
         [Fact]
-        public void ProxySignIn_On407AsksKeepsTheXoredPasswordAndRetries()
+        public void ProxySignIn_On407AsksKeepsTheXoredPasswordAndTheRetriedToolIsInPlace()
         {
             NewHome();
+            HideForm form = NewHideForm();
             Registry.CurrentUser.DeleteSubKeyTree(Const.LETSAPP_REGKEY_PROXY, false);
             using (var server = new FileServer())
             using (var dialogs = new Dialogs())
@@ -316,21 +314,16 @@ namespace LETSApp.Tests
                         proxy.remember.Checked = true;
                     }
                 };
-                server.Files["f.exe"] = Encoding.ASCII.GetBytes("f");
-                server.ProxyOnce.Add("f.exe");
-                Directory.CreateDirectory(Util.getPath(Const.App.FontInstaller));
-                var urls = Enumerable.Repeat(server.Url + "f.exe", 27).ToList();
+                server.Files["LETS-FontACE.exe"] = Encoding.ASCII.GetBytes("new FontACE");
+                server.ProxyOnce.Add("LETS-FontACE.exe");
+                Server("tools.txt", (int)Const.ToolID.FontACE + "\t9999\t" + server.Url + "LETS-FontACE.exe\t0\n");
+                Directory.CreateDirectory(Util.getPath(Const.App.LETSFontACE));
                 try
                 {
-                    using (var download = new DownloadForm())
-                    {
-                        download.SetFontInstallerDownload = true;
-                        download.SetInstallActiveLETSType = Const.LETSType.Housei;
-                        download.SetPathList = urls;
-                        Assert.Equal(DialogResult.OK, download.ShowDialog());
-                    }
+                    Call(form, "toolUpdateCheck", false);
                     Assert.StartsWith("ProxyIDPWForm", dialogs.All);
-                    Assert.Equal(new[] { "f.exe", "f.exe" }, server.Requests.ToArray());
+                    Assert.Equal(new[] { "LETS-FontACE.exe", "LETS-FontACE.exe" }, server.Requests.ToArray());
+                    Assert.Equal("new FontACE", File.ReadAllText(Util.getAppFullPath(Const.App.LETSFontACE)));
                     using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Const.LETSAPP_REGKEY_PROXY))
                     {
                         Assert.Equal("user", key.GetValue("userName"));

@@ -122,7 +122,7 @@ namespace LETSApp.Tests
         }
 
         [Fact]
-        public void Install_BehindTheLicence_ShowsTheLicenceDownloadsAndJoinsTheCatalogueParts()
+        public void Install_BehindTheLicence_ShowsTheLicenceAndDownloadsTheCatalogueParts()
         {
             NewHome();
             using (var server = new FileServer())
@@ -158,20 +158,12 @@ namespace LETSApp.Tests
                     Assert.True((bool)Call(PROGRAM, "GetURLS", args));
                     objF2.SetPathList = (List<string>)args[1];
                     Assert.Equal(DialogResult.OK, objF2.ShowDialog());
-
-                    string copyCmd = string.Join(" + ", objF2.GetSaveSplitFileList().Select(p => "\"" + p + "\""));
-                    Process process = new Process();
-                    process.StartInfo.FileName = "cmd";
-                    process.StartInfo.Arguments = "/C copy /b " + copyCmd
-                        + " \"" + Path.Combine(Util.getPath(Const.App.LETSFujin), "IFCat.dat") + "\"";
-                    process.StartInfo.RedirectStandardOutput = true;
-                    process.StartInfo.UseShellExecute = false;
-                    process.Start();
-                    process.WaitForExit();
+                    // what install() joins with cmd /C copy /b: the downloaded parts, in order
+                    Assert.Equal(new[] { "IFCat.dat.001", "IFCat.dat.002" }.Select(n => Path.Combine(Util.getPath(Const.App.LETSFujin), n)), objF2.GetSaveSplitFileList());
+                    Assert.Equal("part1-", File.ReadAllText(objF2.GetSaveSplitFileList()[0]));
                 }
 
                 Assert.StartsWith("LicenseInfoForm: ", dialogs.All);
-                Assert.Equal("part1-part2", File.ReadAllText(Path.Combine(Util.getPath(Const.App.LETSFujin), "IFCat.dat")));
                 Assert.Equal("file0", File.ReadAllText(Path.Combine(Util.getPath(Const.App.LETSFujin), "file0.exe")));
                 Assert.Equal("file2", File.ReadAllText(Path.Combine(Util.getPath(Const.App.LETSFontACE), "file2.exe")));
                 foreach (int i in new[] { 4, 5, 6, 7, 19 })

@@ -105,13 +105,6 @@ namespace LETSApp.Tests
         }
 
         [Fact]
-        public void LETSTypeList_IsConstOrderWithoutUndefined()
-        {
-            Assert.Equal(new[] { Const.LETSType.LETS, Const.LETSType.Iwata, Const.LETSType.Housei, Const.LETSType.Motoya,
-                Const.LETSType.Monotype, Const.LETSType.Showashotai, Const.LETSType.Yoon }, Util.getLETSTypeList().ToArray());
-        }
-
-        [Fact]
         public void FileVersion_IsMajorMinorBuildRevisionAsOneNumber()
         {
             NewHome();

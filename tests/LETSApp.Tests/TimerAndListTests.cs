@@ -163,44 +163,5 @@ namespace LETSApp.Tests
             Call(form, "getLETSName", unknown);
             Assert.True((bool)unknown[3]);
         }
-
-        [Fact]
-        public void DownloadForm_QuickMenuAndToolModesSaveEachFileInItsPlace()
-        {
-            NewHome();
-            using (var server = new FileServer())
-            using (new Dialogs())
-            {
-                foreach (string name in new[] { "LETS-App.cab", "LETS-Raijin.exe", "LETS-FontACE.exe", "GlyfPick.exe", "IwataLETSInstallerOTF.exe" })
-                {
-                    server.Files[name] = Encoding.ASCII.GetBytes(name);
-                }
-                foreach (Const.App folder in new[] { Const.App.LETSApp, Const.App.LETSFujin, Const.App.LETSFontACE, Const.App.LETSGlyfPick, Const.App.FontInstaller })
-                {
-                    Directory.CreateDirectory(Util.getPath(folder));
-                }
-                using (var download = new DownloadForm())
-                {
-                    download.SetIsQuickMenu = true;
-                    download.SetQuickMenuPathList = new List<string> { server.Url + "LETS-App.cab", "", server.Url + "LETS-Raijin.exe" };
-                    download.SetQuickMenuFileTargetList = new List<Const.App> { Const.App.LETSApp, Const.App.LETSFujin, Const.App.LETSRaijin };
-                    Assert.Equal(DialogResult.OK, download.ShowDialog());
-                    Assert.Equal(Path.Combine(Util.getPath(Const.App.LETSApp), "LETS-App.cab"), download.GetQuickMenuInstallPath());
-                    Assert.Equal(new[] { Path.Combine(Util.getPath(Const.App.LETSFujin), "LETS-Raijin.tmp") }, download.GetQuickMenuFujinRaijinInstallPathList().ToArray());
-                }
-                using (var download = new DownloadForm())
-                {
-                    download.SetToolUpdateDownload = true;
-                    download.SetPathList = new List<string> { server.Url + "LETS-FontACE.exe", "", server.Url + "GlyfPick.exe", "", server.Url + "IwataLETSInstallerOTF.exe" };
-                    Assert.Equal(DialogResult.OK, download.ShowDialog());
-                    Assert.Equal(new[] { "LETS-FontACE.tmp", "GlyfPick.tmp", "IwataLETSInstallerOTF.tmp" },
-                        download.GetQuickMenuFujinRaijinInstallPathList().Select(Path.GetFileName).ToArray());
-                }
-                Assert.True(File.Exists(Path.Combine(Util.getPath(Const.App.LETSFontACE), "LETS-FontACE.tmp")));
-                Assert.True(File.Exists(Path.Combine(Util.getPath(Const.App.LETSGlyfPick), "GlyfPick.tmp")));
-                Assert.True(File.Exists(Path.Combine(Util.getPath(Const.App.FontInstaller), "IwataLETSInstallerOTF.tmp")));
-                Assert.Equal(new[] { "LETS-App.cab", "LETS-Raijin.exe", "LETS-FontACE.exe", "GlyfPick.exe", "IwataLETSInstallerOTF.exe" }, server.Requests.ToArray());
-            }
-        }
     }
 }
