@@ -45,7 +45,6 @@ namespace LETSApp
         /// <param name="value">文字列</param>
         public static void Release(string value)
         {
-#if DEBUG
             //Releaseログ
             StreamWriter sw = null;
             try
@@ -66,7 +65,6 @@ namespace LETSApp
                 //閉じる
                 if (sw != null) sw.Close();
             }
-#endif
         }
 
         /// <summary>

@@ -127,7 +127,8 @@ namespace LETSApp
             appFiles.Add("SQLite.Interop.dll");
             appFiles.Add("System.Data.SQLite.dll");
             // The .old files left by processKill are removed too. File.Delete does nothing for a
-            // missing file, but a missing folder or a locked file throws.
+            // missing file, but a missing folder or a locked file throws; a folder not yet made
+            // (cancelled before the copy) is skipped.
             appFiles.Add("LETS-App.old");
             appFiles.Add("FLAXLibWrapper.old");
             appFiles.Add("SQLite.Interop.old");
@@ -135,7 +136,10 @@ namespace LETSApp
 
             foreach (string item in appFiles)
             {
-                System.IO.File.Delete(System.IO.Path.Combine(src, item));
+                if (System.IO.Directory.Exists(src))
+                {
+                    System.IO.File.Delete(System.IO.Path.Combine(src, item));
+                }
             }
 
             // LETS FontACE LETS-Fujin
@@ -146,7 +150,10 @@ namespace LETSApp
 
             foreach (string item in appFiles)
             {
-                System.IO.File.Delete(System.IO.Path.Combine(src, item));
+                if (System.IO.Directory.Exists(src))
+                {
+                    System.IO.File.Delete(System.IO.Path.Combine(src, item));
+                }
             }
 
             // LETS FontACE　配下のフォルダ
@@ -238,8 +245,8 @@ namespace LETSApp
                                 {
                                     //MSI.exeで強制Uninstollする項目だが古いバージョンなので新バージョンではインストールしないよう本セットアッパーのインストール処理を処理終了する
                                     Message.Show("古いバージョンの「LETS FontACE」をアンインストールできませんでした。\n別の管理者で「LETS FontACE」をアンインストールしてください。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
-                                    // Returning here skips Close on subKey and on the open
-                                    // Uninstall key.
+                                    subKey.Close();
+                                    uninstallKey1.Close();
                                     return -1;
                                 }
 
@@ -247,6 +254,8 @@ namespace LETSApp
                                 // NOの場合は処理を終了（本セットアッパーのインストール処理も処理終了）
                                 if (Message.Show("古いバージョンの「LETS FontACE」がインストールされています。\n[OK]を押すと、アンインストールして処理を続行します。\n※ アンインストールすると、現在の「LETS FontACE」の設定は全て失われます。", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.Cancel)
                                 {
+                                    subKey.Close();
+                                    uninstallKey1.Close();
                                     return -1;
                                 }
 
@@ -260,10 +269,14 @@ namespace LETSApp
                                 process.StartInfo.UseShellExecute = false;
                                 process.StartInfo.CreateNoWindow = true;
                                 process.Start();
-                                // Waits for MsiExec before the next entry, but its exit code is
-                                // not read, so returnValue stays 0 whether or not the uninstall
-                                // worked.
+                                // Waits for MsiExec before the next entry. A failed or cancelled
+                                // uninstall keeps its exit code in returnValue, so the setup stops;
+                                // 3010 is success that needs a restart.
                                 process.WaitForExit();
+                                if (process.ExitCode != 0 && process.ExitCode != 3010)
+                                {
+                                    returnValue = process.ExitCode;
+                                }
 
                                 Log.Debug("LETS-FontACE を削除しました。処理結果:" + returnValue);
 
