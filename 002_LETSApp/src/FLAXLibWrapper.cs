@@ -723,7 +723,7 @@ namespace LETSApp
                 Marshal.FreeCoTaskMem(outNoti4);
                 Marshal.DestroyStructure(outNoti5, typeof(SLETS_Notification));
                 Marshal.FreeCoTaskMem(outNoti5);
-                Marshal.DestroyStructure(outNoti5, typeof(Int32));
+                Marshal.DestroyStructure(lpOutCount, typeof(Int32));
                 Marshal.FreeCoTaskMem(lpOutCount);
             }
             catch (Exception e2)
@@ -797,8 +797,8 @@ namespace LETSApp
             try
             {
                 // The path is passed as a character array through the default ANSI marshaling of
-                // this import.
-                ret = libExecNormalUser(inPath.ToCharArray());
+                // this import, with a terminating null so that the native side reads it as a C string.
+                ret = libExecNormalUser((inPath + "\0").ToCharArray());
 
             }
             catch (Exception e2)

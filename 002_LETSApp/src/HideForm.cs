@@ -456,6 +456,8 @@ namespace LETSApp
                         p.StartInfo.UseShellExecute = false;
                         p.StartInfo.CreateNoWindow = true;
                         p.Start();
+                        // 出力を読み切らないとパイプが一杯になって expand が止まり、終了待ちが戻らない
+                        p.StandardOutput.ReadToEnd();
                         p.WaitForExit();
 
                         DirectoryInfo di = new DirectoryInfo(tempFolder);
@@ -497,6 +499,7 @@ namespace LETSApp
             catch (Exception ex)
             {
                 Log.Debug(ex.ToString());
+                mQuickMenuUpdateConfirmVisited = false;
             }
         }
 
@@ -888,6 +891,14 @@ namespace LETSApp
 
             pf.Close();
 
+            if (aRetSynchroJob < 0)
+            {
+                Log.ErrorLog("エラーが発生しました。");
+                mSetBalloon("エラーが発生しました。");
+                mDuplicateProcessRunning = false;
+                return;
+            }
+
             var tf = new ModelessFormOK();
             tf.mSetMessage("同期が完了しました。");
             tf.Show();
@@ -1236,6 +1247,9 @@ namespace LETSApp
         {
             notifyIcon.BalloonTipTitle = "お知らせ";
             notifyIcon.BalloonTipText = inInfo;
+            // 呼ばれるたびに登録が重ならないよう、前の登録を外してから登録する
+            notifyIcon.BalloonTipClosed -= new EventHandler(BalloonTipClosed);
+            notifyIcon.BalloonTipClicked -= new EventHandler(BalloonTipClosed);
             notifyIcon.BalloonTipClosed += new EventHandler(BalloonTipClosed);
             notifyIcon.BalloonTipClicked += new EventHandler(BalloonTipClosed);
             notifyIcon.ShowBalloonTip(30000);
@@ -1797,6 +1811,10 @@ namespace LETSApp
                 
                 new Action<Const.LETSType>(fontUnInstallProc).BeginInvoke((Const.LETSType)item.Tag, new AsyncCallback(action_Exited), null);
             }
+            else
+            {
+                mDuplicateProcessRunning = false;
+            }
         }
 
         private void fontInstall(Const.LETSType LETSType, Const.FontFormat fontFormat, Const.App app)
@@ -1837,17 +1855,17 @@ namespace LETSApp
                     if (mQuickMenuUpdateConfirmVisited == false)
                     {
                         mQuickMenuUpdateConfirmVisited = true;
+                        var error = new ModelessFormOK();
+                        error.mSetMessage("ライセンスが有効ではないLETSがあるため、起動できません。");
+                        error.Show();
+                        while (error.mGetOKState != true)
+                        {
+                            Application.DoEvents();
+                        }
+                        error.Close();
+                        mQuickMenuUpdateConfirmVisited = false;
                     }
-                    var error = new ModelessFormOK();
-                    error.mSetMessage("ライセンスが有効ではないLETSがあるため、起動できません。");
-                    error.Show();
-                    while (error.mGetOKState != true)
-                    {
-                        Application.DoEvents();
-                    }
-                    error.Close();
                     mDuplicateProcessRunning = false;
-                    mQuickMenuUpdateConfirmVisited = false;
                     return;
                 }
 
@@ -1867,6 +1885,10 @@ namespace LETSApp
                 Log.Release("launch start");
                 prc.Start();
                 Log.Release("launch end");
+            }
+            else
+            {
+                mDuplicateProcessRunning = false;
             }
         }
 
@@ -1924,7 +1946,7 @@ namespace LETSApp
             if (!File.Exists(uninstallApp))
             {
                 mDuplicateProcessRunning = false;
-                contextMenuStripEnabledRefresh();
+                contextMenuStripEnabledRefreshInvoker();
                 Log.Debug("フォントアンインストール：エラー（ファイルが存在しません。）");
                 Log.Release("FontUninstall:File Not Found " + uninstallApp);
                 var t = new ModelessFormOK();
@@ -2288,6 +2310,8 @@ namespace LETSApp
             Log.Release("FontACE NormalUser Launch Failed ret:" + inRet.ToString());
             //ユーザ権限起動
             toolStripMenuItem_Click(inPath);
+            //起動したのは FontACE（toolStripMenuItem_Click は GlyfPick として記録する）
+            mToolNo = Util.getToolNo(Const.LETSType.LETS, Const.App.LETSFontACE, Const.FontFormat.None);
         }
 
         private void mLaunchFontACE(string appPath)

@@ -152,6 +152,12 @@ namespace LETSApp {
         }
       }
       catch (System.Exception) {
+        // 失敗した要求は取り除き、次の要求に進む（残すと毎回同じ処理で失敗し続ける）
+        if (mAddDelFormList.Count() > 0) {
+          mAddDelFormList.RemoveAt(0);
+        }
+        mTimerCount = 0;
+        mShowForm   = false;
       }
     }
 

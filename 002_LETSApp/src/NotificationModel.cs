@@ -41,8 +41,8 @@ namespace LETSApp {
 
       this.no    = retData.mNo;
       this.level = retData.mLevel;
-      // When the year, month and day do not form a valid date, the expiry stays at the current
-      // time, since TryParse rewrites its out value.
+      // When the year, month and day do not form a valid date, the expiry is the current time;
+      // TryParse sets its out value to the minimum date on failure, so it is set again.
       DateTime expiredate = DateTime.Now;
       String ymd = retData.mYear.ToString() + "/" + retData.mMonth.ToString() + "/" + retData.mDay.ToString();
       if (DateTime.TryParse(ymd, out expiredate)) {
@@ -50,6 +50,7 @@ namespace LETSApp {
       }
       else {
         Log.Debug("mYMD:" + ymd + "はDateTimeに変換できません。");
+        expiredate = DateTime.Now;
       }
       this.expiredate = expiredate;
       this.info = Util.ByteToString(retData.mInfo);

@@ -289,8 +289,13 @@ namespace LETSApp
                 process.StartInfo.CreateNoWindow = true;
                 process.Start();
                 // WaitForExit makes sure the split parts are deleted only after cmd has finished
-                // writing IFCat.dat.
+                // writing IFCat.dat; when the join fails, the parts are kept and the install fails.
                 process.WaitForExit();
+                if (process.ExitCode != 0)
+                {
+                    mSetFwDialog("エラーが発生しました。");
+                    return -1;
+                }
 
                 foreach (string path in objF2.GetSaveSplitFileList())
                 {

@@ -109,7 +109,8 @@ namespace LETSApp
 
         /// <summary>
         /// The connection is not disposed here. It closes only when the caller disposes or closes
-        /// the returned reader, because of CloseConnection.
+        /// the returned reader, because of CloseConnection. When opening or executing throws, no
+        /// reader is returned, so the command and the connection are disposed here.
         /// </summary>
         public SQLiteDataReader ExecuteReader(String sql, SQLiteParameter[] parameters = null)
         {
@@ -120,9 +121,18 @@ namespace LETSApp
             {
                 command.Parameters.AddRange(parameters);
             }
-            connection.Open();
-            return command.ExecuteReader(
-                CommandBehavior.CloseConnection);
+            try
+            {
+                connection.Open();
+                return command.ExecuteReader(
+                    CommandBehavior.CloseConnection);
+            }
+            catch (Exception)
+            {
+                command.Dispose();
+                connection.Dispose();
+                throw;
+            }
         }
 
 

@@ -95,9 +95,11 @@ namespace LETSApp.Tests
             using (var server = new FileServer())
             using (var dialogs = new Dialogs())
             {
-                // the licence check refuses: nothing starts, nothing is shown
+                // the licence check refuses: nothing starts, nothing is shown, nothing stays busy
                 Call(form, "tsmInstallOpenType_Click", menu, EventArgs.Empty);
+                Assert.False(Get<bool>(form, "mDuplicateProcessRunning"));
                 Call(form, "tsmUnInstall_Click", menu, EventArgs.Empty);
+                Assert.False(Get<bool>(form, "mDuplicateProcessRunning"));
                 Assert.Empty(dialogs.Seen);
 
                 // GlyfPick: missing, then downloaded with the LETS installers and started from where they are

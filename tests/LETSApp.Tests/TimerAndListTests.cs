@@ -31,11 +31,13 @@ namespace LETSApp.Tests
             string home = NewHome();
             string app = Path.GetDirectoryName(Install(home));
 
-            // the new LETS-App.exe: this build with a mark at its end
+            // the new LETS-App.exe: this build with a mark at its end, among many files, so expand prints much
             string cab = Path.Combine(home, "LETS-App.cab");
-            Directory.CreateDirectory(Path.Combine(home, "new"));
+            Directory.CreateDirectory(Path.Combine(home, "new", "data"));
             File.WriteAllBytes(Path.Combine(home, "new", "LETS-App.exe"), File.ReadAllBytes(Path.Combine(AppDir, "LETS-App.exe")).Concat(Encoding.ASCII.GetBytes("NEW")).ToArray());
-            Process.Start(new ProcessStartInfo("gcab", "-c -n \"" + cab + "\" LETS-App.exe") { WorkingDirectory = Path.Combine(home, "new"), UseShellExecute = false }).WaitForExit();
+            var data = Enumerable.Range(0, 400).Select(i => "data/" + i + new string('x', 150)).ToList();
+            data.ForEach(file => File.WriteAllText(Path.Combine(home, "new", file), ""));
+            Process.Start(new ProcessStartInfo("gcab", "-c \"" + cab + "\" LETS-App.exe " + string.Join(" ", data)) { WorkingDirectory = Path.Combine(home, "new"), UseShellExecute = false }).WaitForExit();
             string launcher = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update-harness.exe");
             string source = Path.Combine(home, "harness.cs");
             File.WriteAllText(source, "class H { static void Main() { LETSApp.Tests.UpdateHarness.Run(); } }");
