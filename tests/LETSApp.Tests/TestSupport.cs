@@ -208,9 +208,10 @@ namespace LETSApp.Tests
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
-                // the hidden owners of message boxes, progress windows and pop-ups still fading in are left alone
+                // the hidden owners of message boxes, progress windows, pop-ups still fading in and the notice list
+                // that a test drives itself are left alone
                 if (form is HideForm || !form.Visible || mHandled.Contains(form) || form.GetType() == typeof(Form)
-                    || form is DownloadForm || form is ProgressForm || form.Opacity < 1 || form.GetType().Name == "BalloonWindow")
+                    || form is DownloadForm || form is ProgressForm || form is LETSInfoForm || form.Opacity < 1 || form.GetType().Name == "BalloonWindow")
                 {
                     continue;
                 }
