@@ -82,7 +82,7 @@ namespace LETSApp
 
             System.IO.Directory.CreateDirectory(dest);
             List<string> appFiles = new List<string>();
-            appFiles.Add("LETS-App.exe");
+            appFiles.Add(Const.EXE_LETS_APP);
             appFiles.Add("FLAXLibWrapper.dll");
             appFiles.Add("SQLite.Interop.dll");
             appFiles.Add("System.Data.SQLite.dll");
@@ -97,8 +97,8 @@ namespace LETSApp
             dest = Util.getPath(Const.App.LETSFujin);// コピー先のディレクトリ
             System.IO.Directory.CreateDirectory(dest);
             appFiles.Clear();
-            appFiles.Add("LETS-Fujin.exe");
-            appFiles.Add("LETS-Raijin.exe");
+            appFiles.Add(Const.EXE_FUJIN);
+            appFiles.Add(Const.EXE_RAIJIN);
             foreach (string item in appFiles)
             {
                 System.IO.File.Copy(System.IO.Path.Combine(src, item), System.IO.Path.Combine(dest, item), true);
@@ -122,7 +122,7 @@ namespace LETSApp
             string src = Util.getPath(Const.App.LETSApp); // コピー先のディレクトリ
 
             List<string> appFiles = new List<string>();
-            appFiles.Add("LETS-App.exe");
+            appFiles.Add(Const.EXE_LETS_APP);
             appFiles.Add("FLAXLibWrapper.dll");
             appFiles.Add("SQLite.Interop.dll");
             appFiles.Add("System.Data.SQLite.dll");
@@ -145,8 +145,8 @@ namespace LETSApp
             // LETS FontACE LETS-Fujin
             src = Util.getPath(Const.App.LETSFujin);// コピー先のディレクトリ
             appFiles.Clear();
-            appFiles.Add("LETS-Fujin.exe");
-            appFiles.Add("LETS-Raijin.exe");
+            appFiles.Add(Const.EXE_FUJIN);
+            appFiles.Add(Const.EXE_RAIJIN);
 
             foreach (string item in appFiles)
             {
@@ -221,13 +221,13 @@ namespace LETSApp
 
             foreach (string key in keys)
             {
-                RegistryKey uninstallKey1 = Registry.LocalMachine.OpenSubKey(key);
+                RegistryKey uninstallKey = Registry.LocalMachine.OpenSubKey(key);
 
-                if (uninstallKey1 != null)
+                if (uninstallKey != null)
                 {
                     // Both the native and the Wow6432Node Uninstall views are scanned, so a 32-bit
                     // entry on 64-bit Windows is also found.
-                    foreach (string subkeyName in uninstallKey1.GetSubKeyNames())
+                    foreach (string subkeyName in uninstallKey.GetSubKeyNames())
                     {
                         try
                         {
@@ -244,18 +244,18 @@ namespace LETSApp
                                 if (!isInstallUser())
                                 {
                                     //MSI.exeで強制Uninstollする項目だが古いバージョンなので新バージョンではインストールしないよう本セットアッパーのインストール処理を処理終了する
-                                    Message.Show("古いバージョンの「LETS FontACE」をアンインストールできませんでした。\n別の管理者で「LETS FontACE」をアンインストールしてください。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                                    Message.Show(Message.MSG_OLD_FontACE_Installed_OtherUser, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                                     subKey.Close();
-                                    uninstallKey1.Close();
+                                    uninstallKey.Close();
                                     return -1;
                                 }
 
                                 // 古いバージョンをアンインストールして良いかユーザに確認
                                 // NOの場合は処理を終了（本セットアッパーのインストール処理も処理終了）
-                                if (Message.Show("古いバージョンの「LETS FontACE」がインストールされています。\n[OK]を押すと、アンインストールして処理を続行します。\n※ アンインストールすると、現在の「LETS FontACE」の設定は全て失われます。", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.Cancel)
+                                if (Message.Show(Message.MSG_OLD_FontACE_UnInstall, System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.Cancel)
                                 {
                                     subKey.Close();
-                                    uninstallKey1.Close();
+                                    uninstallKey.Close();
                                     return -1;
                                 }
 
@@ -294,7 +294,7 @@ namespace LETSApp
                         }
                     }
 
-                    uninstallKey1.Close();
+                    uninstallKey.Close();
                 }
             }
 
@@ -315,7 +315,7 @@ namespace LETSApp
             // コピー先のディレクトリ
             string dest = Util.getPath(Const.App.LETSApp);
             List<string> appFiles = new List<string>();
-            appFiles.Add(System.IO.Path.Combine(dest, "LETS-App.exe"));
+            appFiles.Add(System.IO.Path.Combine(dest, Const.EXE_LETS_APP));
             appFiles.Add(System.IO.Path.Combine(dest, "FLAXLibWrapper.dll"));
             appFiles.Add(System.IO.Path.Combine(dest, "SQLite.Interop.dll"));
             appFiles.Add(System.IO.Path.Combine(dest, "System.Data.SQLite.dll"));
@@ -328,17 +328,17 @@ namespace LETSApp
                     // A file that is in use can be renamed though not overwritten, so each present
                     // file becomes a .old beside it and the new copy can then be written. Any
                     // earlier .old is deleted first because Move fails when the target exists.
-                    if (System.IO.Path.GetExtension(item) == ".dll")
+                    if (System.IO.Path.GetExtension(item) == Const.EXT_DLL)
                     {
                         // Replace changes every ".dll" in the full path, not only the extension,
                         // so a folder name holding ".dll" would change the target path as well.
-                        System.IO.File.Delete(item.Replace(".dll", ".old"));
-                        System.IO.File.Move(item, item.Replace(".dll", ".old"));
+                        System.IO.File.Delete(item.Replace(Const.EXT_DLL, Const.EXT_OLD));
+                        System.IO.File.Move(item, item.Replace(Const.EXT_DLL, Const.EXT_OLD));
                     }
-                    if (System.IO.Path.GetExtension(item) == ".exe")
+                    if (System.IO.Path.GetExtension(item) == Const.EXT_EXE)
                     {
-                        System.IO.File.Delete(item.Replace(".exe", ".old"));
-                        System.IO.File.Move(item, item.Replace(".exe", ".old"));
+                        System.IO.File.Delete(item.Replace(Const.EXT_EXE, Const.EXT_OLD));
+                        System.IO.File.Move(item, item.Replace(Const.EXT_EXE, Const.EXT_OLD));
                     }
                 }
             }
@@ -355,14 +355,14 @@ namespace LETSApp
             // 管理者権限で実施しているか
             if (!Util.isAdministrator())
             {
-                Message.Show("管理者権限で実行してください。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                Message.Show(Message.MSG_M3, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                 return -1;
             }
 
-            List<string> list1 = new List<string>();
+            List<string> processNames = new List<string>();
 
             // 実行ユーザー一覧用 既にある場合もあるので重複は削除する
-            List<string> list2 = new List<string>();
+            List<string> userNames = new List<string>();
 
             // セットアッププログラム、インストールユーザーチェック
             List<string> appFiles = new List<string>();
@@ -388,10 +388,10 @@ namespace LETSApp
                                     object userName = instance.InvokeMethod("GetOwner", null, null)["User"];
                                     Log.Debug(string.Format("プロセス:{0} {1} {2}", instance["ProcessId"], instance["Name"], userName));
 
-                                    list1.Add(instance["Name"].ToString());
-                                    if (!list2.Contains(userName.ToString()))
+                                    processNames.Add(instance["Name"].ToString());
+                                    if (!userNames.Contains(userName.ToString()))
                                     {
-                                        list2.Add(userName.ToString());
+                                        userNames.Add(userName.ToString());
                                     }
                                 }
                                 // コマンドラインあり
@@ -401,10 +401,10 @@ namespace LETSApp
                                     object userName = instance.InvokeMethod("GetOwner", null, null)["User"];
                                     Log.Debug(string.Format("プロセス:{0} {1} {2}", instance["ProcessId"], instance["Name"], userName));
 
-                                    list1.Add(instance["Name"].ToString());
-                                    if (!list2.Contains(userName.ToString()))
+                                    processNames.Add(instance["Name"].ToString());
+                                    if (!userNames.Contains(userName.ToString()))
                                     {
-                                        list2.Add(userName.ToString());
+                                        userNames.Add(userName.ToString());
                                     }
                                 }
                             }
@@ -418,13 +418,13 @@ namespace LETSApp
             }
 
             // セットアップ起動の重複チェック
-            if (list1.Count > 1)
+            if (processNames.Count > 1)
             {
                 Log.Debug("インストーラの重複起動");
                 // 複数のユーザーが起動している場合はメッセージを表示
-                if (list2.Count > 1)
+                if (userNames.Count > 1)
                 {
-                    Message.Show("すでに他のユーザーが使用中です。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                    Message.Show(Message.MSG_M2, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                 }
                 return -1;
             }
