@@ -90,7 +90,7 @@ namespace LETSApp
                 Log.Debug("【アプリケーションとOSのアーキテクチャ】：不一致");
                 Log.Release("OS and Architecture Err");
                 ModelessFormOK objMFOK = new ModelessFormOK();
-                objMFOK.mSetMessage("このバージョンのシステムで使用することはできません。");
+                objMFOK.mSetMessage(Message.MSG_M1);
                 objMFOK.Show();
                 // A modeless form is used as a modal one: this loop pumps messages until OK is
                 // pressed. The same pattern appears in every error branch in this file.
@@ -109,7 +109,7 @@ namespace LETSApp
                 Log.Debug("【ＯＳのバージョンチェック】：エラー");
                 Log.Release("OS Version Err");
                 ModelessFormOK objMFOK = new ModelessFormOK();
-                objMFOK.mSetMessage("このバージョンのシステムで使用することはできません。");
+                objMFOK.mSetMessage(Message.MSG_M1);
                 objMFOK.Show();
                 while (objMFOK.mGetOKState != true)
                 {
@@ -127,7 +127,7 @@ namespace LETSApp
                 Log.Debug("【アプリケーション】:２重起動禁止");
                 Log.Release("Double Launch");
                 ModelessFormOK objMFOK = new ModelessFormOK();
-                objMFOK.mSetMessage("既に起動しています。");
+                objMFOK.mSetMessage(Message.MSG_M19);
                 objMFOK.Show();
                 while (objMFOK.mGetOKState != true)
                 {
@@ -242,11 +242,11 @@ namespace LETSApp
             }
 
             // フォント配布サーバよりダウンロード
-            using (DownloadForm objF2 = new DownloadForm())
+            using (DownloadForm objDownloadForm = new DownloadForm())
             {
-                objF2.SetFontInstallerDownload = true;
-                objF2.SetInstall = true;
-                objF2.SetInstallActiveLETSType = (Const.LETSType)rst;
+                objDownloadForm.SetFontInstallerDownload = true;
+                objDownloadForm.SetInstall = true;
+                objDownloadForm.SetInstallActiveLETSType = (Const.LETSType)rst;
 
                 // GetURLS fills this list. When it reports success but returns an empty list, the
                 // 50105 branch below handles it.
@@ -258,14 +258,14 @@ namespace LETSApp
 
                 if (strPathList.Count == 0)
                 {
-                    mSetFwDialog(String.Format("エラーが発生しました（エラーコード{0}）。", "50105"));
+                    mSetFwDialog(String.Format(Message.MSG_M9, Message.CODE_50105));
                     return -1;
                 }
 
-                objF2.SetPathList = strPathList;
-                if (objF2.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
+                objDownloadForm.SetPathList = strPathList;
+                if (objDownloadForm.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
                 {
-                    mSetFwDialog(String.Format("エラーが発生しました（エラーコード{0}）。", "50108"));
+                    mSetFwDialog(String.Format(Message.MSG_M9, Message.CODE_50108));
                     return -1;
                 }
 
@@ -274,7 +274,7 @@ namespace LETSApp
                 // The saved split files are joined into one copy /b source list. For a and b this
                 // gives "a" + "b", and the Substring call removes the trailing " + " (3
                 // characters).
-                foreach (string path in objF2.GetSaveSplitFileList())
+                foreach (string path in objDownloadForm.GetSaveSplitFileList())
                 {
                     copyCmd = copyCmd + "\"" + path + "\"" + " + ";
                 }
@@ -293,11 +293,11 @@ namespace LETSApp
                 process.WaitForExit();
                 if (process.ExitCode != 0)
                 {
-                    mSetFwDialog("エラーが発生しました。");
+                    mSetFwDialog(Message.MSG_M8);
                     return -1;
                 }
 
-                foreach (string path in objF2.GetSaveSplitFileList())
+                foreach (string path in objDownloadForm.GetSaveSplitFileList())
                 {
                     File.Delete(path);
                 }
@@ -331,7 +331,7 @@ namespace LETSApp
             else if (iRet == -108)
             {
                 ModelessFormOK objMFOK = new ModelessFormOK();
-                objMFOK.mSetMessage(sPaths + "メモリフルエラー");
+                objMFOK.mSetMessage(sPaths + Message.ERR_108);
                 objMFOK.Show();
                 while (objMFOK.mGetOKState != true)
                 {
@@ -342,13 +342,13 @@ namespace LETSApp
             }
             else if (iRet == -3204)
             {
-                mSetFwDialog(sPaths + "通信エラーが発生しました。");
+                mSetFwDialog(sPaths + Message.MSG_M7);
                 return false;
             }
             else
             {
                 // Error
-                mSetFwDialog(sPaths + "エラーが発生しました。");
+                mSetFwDialog(sPaths + Message.MSG_M8);
                 return false;
             }
         }
@@ -369,7 +369,7 @@ namespace LETSApp
             UninstallDeActivateFontUnInstall();
 
             // 状態ファイルの削除
-            string upGradePath = Path.Combine(Util.getPath(Const.App.LETSFujin), "FontUpdInfoNotf.cfg");
+            string upGradePath = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.LETS_FONT_UPDATEINFO_FILE);
             if (File.Exists(upGradePath))
             {
                 try
@@ -411,7 +411,7 @@ namespace LETSApp
                         GetURLS(wrapLib, ref strPaths);
                         if (strPaths == null || strPaths.Count == 0)
                         {
-                            mSetFwDialog(String.Format("エラーが発生しました（エラーコード{0}）。", "50105"));
+                            mSetFwDialog(String.Format(Message.MSG_M9, Message.CODE_50105));
                             return;
                         }
                     }
@@ -428,7 +428,7 @@ namespace LETSApp
                         Log.Debug("フォントアンインストール：エラー（ファイルが存在しません。）");
                         Log.Release("FontUninstall:File Not Found " + path);
                         ModelessFormOK objMFOK = new ModelessFormOK();
-                        objMFOK.mSetMessage("必要なファイルが見つかりません。\n「LETS アプリ」を再インストールしてください。");
+                        objMFOK.mSetMessage(Message.MSG_FILE_NO_EXIST);
                         objMFOK.Show();
                         while (objMFOK.mGetOKState != true)
                         {
@@ -465,7 +465,7 @@ namespace LETSApp
             if (ret != 0)
             {
                 ModelessFormOK objMFOK = new ModelessFormOK();
-                objMFOK.mSetMessage("フォントをアンインストールしてください。");
+                objMFOK.mSetMessage(Message.MSG_M14);
                 objMFOK.Show();
                 while (objMFOK.mGetOKState != true)
                 {

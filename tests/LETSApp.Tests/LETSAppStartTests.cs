@@ -149,18 +149,18 @@ namespace LETSApp.Tests
                     objLif.SetLETSType = rst;
                     objLif.ShowDialog();
                 }
-                using (DownloadForm objF2 = new DownloadForm())
+                using (DownloadForm objDownloadForm = new DownloadForm())
                 {
-                    objF2.SetFontInstallerDownload = true;
-                    objF2.SetInstall = true;
-                    objF2.SetInstallActiveLETSType = rst;
+                    objDownloadForm.SetFontInstallerDownload = true;
+                    objDownloadForm.SetInstall = true;
+                    objDownloadForm.SetInstallActiveLETSType = rst;
                     var args = new object[] { new FLAXLibWrapper(), null };
                     Assert.True((bool)Call(PROGRAM, "GetURLS", args));
-                    objF2.SetPathList = (List<string>)args[1];
-                    Assert.Equal(DialogResult.OK, objF2.ShowDialog());
+                    objDownloadForm.SetPathList = (List<string>)args[1];
+                    Assert.Equal(DialogResult.OK, objDownloadForm.ShowDialog());
                     // what install() joins with cmd /C copy /b: the downloaded parts, in order
-                    Assert.Equal(new[] { "IFCat.dat.001", "IFCat.dat.002" }.Select(n => Path.Combine(Util.getPath(Const.App.LETSFujin), n)), objF2.GetSaveSplitFileList());
-                    Assert.Equal("part1-", File.ReadAllText(objF2.GetSaveSplitFileList()[0]));
+                    Assert.Equal(new[] { "IFCat.dat.001", "IFCat.dat.002" }.Select(n => Path.Combine(Util.getPath(Const.App.LETSFujin), n)), objDownloadForm.GetSaveSplitFileList());
+                    Assert.Equal("part1-", File.ReadAllText(objDownloadForm.GetSaveSplitFileList()[0]));
                 }
 
                 Assert.StartsWith("LicenseInfoForm: ", dialogs.All);
