@@ -86,8 +86,8 @@ namespace LETSApp
             //   ２）普段使われる午前中は早い時間帯にして、毎回タイミングをずらし起動失敗しても午前遅い時間やさらに翌日に定時処理が回らないことを回避する
             int outParam = new Random(_curTimerCheckDate1.Millisecond).Next(0, 6) * 20;
             Log.Release(string.Format("launch {0} minits", outParam));
-            _curTimerCheckDate1 = _curTimerCheckDate1.AddMinutes(-(120 - outParam));
-            _curTimerCheckDate2 = _curTimerCheckDate2.AddMinutes(-(1440 - outParam));
+            _curTimerCheckDate1 = _curTimerCheckDate1.AddMinutes(-(Const.INTERVAL_TIMER_2_HOUR - outParam));
+            _curTimerCheckDate2 = _curTimerCheckDate2.AddMinutes(-(Const.INTERVAL_TIMER_24_HOUR - outParam));
 
             SearchFontsProc();
             mDispFontUpdateInfo();
@@ -142,7 +142,7 @@ namespace LETSApp
             else if (-108 == ret)
             {
                 var tempF = new ModelessFormOK();
-                tempF.mSetMessage(loginInfo + "メモリフルエラー");
+                tempF.mSetMessage(loginInfo + Message.ERR_108);
                 tempF.Show();
                 while (tempF.mGetOKState != true)
                 {
@@ -152,19 +152,19 @@ namespace LETSApp
             }
             else if (-3204 == ret)
             {
-                Log.ErrorLog(loginInfo + "通信エラーが発生しました。");
-                mSetBalloon(loginInfo + "通信エラーが発生しました。");
+                Log.ErrorLog(loginInfo + Message.MSG_M7);
+                mSetBalloon(loginInfo + Message.MSG_M7);
             }
             else
             {
-                Log.ErrorLog(loginInfo + "エラーが発生しました。");
-                mSetBalloon(loginInfo + "エラーが発生しました。");
+                Log.ErrorLog(loginInfo + Message.MSG_M8);
+                mSetBalloon(loginInfo + Message.MSG_M8);
             }
 
             if (_pathList.Count == 0)
             {
-                Log.ErrorLog(string.Format("エラーが発生しました（エラーコード{0}）。", "50105"));
-                mSetBalloon(string.Format("エラーが発生しました（エラーコード{0}）。", "50105"));
+                Log.ErrorLog(string.Format(Message.MSG_M9, Message.CODE_50105));
+                mSetBalloon(string.Format(Message.MSG_M9, Message.CODE_50105));
             }
 
         }
@@ -361,7 +361,7 @@ namespace LETSApp
 
                 string methodName = new StackFrame(1).GetMethod().Name;
 
-                if (isConfirm && (!methodName.Equals("UpdateForm_FormClosed")))
+                if (isConfirm && (!methodName.Equals(Const.FORM_CLOSED_METHOD)))
                 {
                     if (mQuickMenuUpdateConfirmVisited == true)
                     {
@@ -370,10 +370,7 @@ namespace LETSApp
                     mQuickMenuUpdateConfirmVisited = true;
                     if (isRelease)  //製品版
                     {
-                        if (Message.Show("新しい「LETS アプリ」が見つかりました。\n" +
-                                           "ダウンロードして更新します。\n\n" +
-                                           "[いいえ]を選択した場合は、「LETS アプリ」が\n" +
-                                           "終了します。", MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No)
+                        if (Message.Show(Message.MSG_M29, MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No)
                         {
                             mQuickMenuUpdateConfirmVisited = false;
                             Application.Exit();
@@ -403,7 +400,7 @@ namespace LETSApp
                     wDownloadForm.SetIsQuickMenu = true;
                     wDownloadForm.SetQuickMenuPathList = paths;
                     wDownloadForm.SetIsCanCancel = isConfirm;
-                    wDownloadForm.Text = "「LETS アプリ」をダウンロード中...";
+                    wDownloadForm.Text = Message.MSG_M12;
                     List<Const.App> list = new List<Const.App>();
                     list.Add(Const.App.LETSApp);
                     list.Add(Const.App.LETSFujin);
@@ -429,8 +426,8 @@ namespace LETSApp
                         Log.Release("QuickMenuInstall:File Not Found " + path);
                         continue;
                     }
-                    File.Delete(path.Replace(".tmp", ".exe"));
-                    File.Move(path, path.Replace(".tmp", ".exe"));
+                    File.Delete(path.Replace(Const.EXT_TMP, Const.EXT_EXE));
+                    File.Move(path, path.Replace(Const.EXT_TMP, Const.EXT_EXE));
                 }
 
                 if (!string.IsNullOrEmpty(quickMenuInstallPath))
@@ -468,23 +465,23 @@ namespace LETSApp
 
                             if(File.Exists(oldfileName))
                             {
-                                if(Path.GetExtension(oldfileName) == ".dll")
+                                if(Path.GetExtension(oldfileName) == Const.EXT_DLL)
                                 {
-                                    File.Delete(oldfileName.Replace(".dll", ".old"));
-                                    File.Move(oldfileName, oldfileName.Replace(".dll", ".old"));
+                                    File.Delete(oldfileName.Replace(Const.EXT_DLL, Const.EXT_OLD));
+                                    File.Move(oldfileName, oldfileName.Replace(Const.EXT_DLL, Const.EXT_OLD));
                                     File.Move(file.FullName, oldfileName);
                                 }
 
-                                if (Path.GetExtension(oldfileName) == ".exe")
+                                if (Path.GetExtension(oldfileName) == Const.EXT_EXE)
                                 {
-                                    File.Delete(oldfileName.Replace(".exe", ".old"));
-                                    File.Move(oldfileName, oldfileName.Replace(".exe", ".old"));
+                                    File.Delete(oldfileName.Replace(Const.EXT_EXE, Const.EXT_OLD));
+                                    File.Move(oldfileName, oldfileName.Replace(Const.EXT_EXE, Const.EXT_OLD));
                                     File.Move(file.FullName, oldfileName);
                                 }
                             }
                         }
 
-                        Process.Start("LETS-App.exe", "/up " + Process.GetCurrentProcess().Id);
+                        Process.Start(Const.EXE_LETS_APP, "/up " + Process.GetCurrentProcess().Id);
 
                         Log.Debug("クイックメニューの自動更新　元のexe(ver:" + Util.getFileVersion(Const.App.LETSApp) + ")を終了します。 PID:" + Process.GetCurrentProcess().Id);
 
@@ -678,7 +675,7 @@ namespace LETSApp
 
             string methodName = new StackFrame(1).GetMethod().Name;
 
-            if (isConfirm && (!methodName.Equals("UpdateForm_FormClosed")))
+            if (isConfirm && (!methodName.Equals(Const.FORM_CLOSED_METHOD)))
             {
                 if (mQuickMenuUpdateConfirmVisited == true)
                 {
@@ -687,10 +684,7 @@ namespace LETSApp
                 mQuickMenuUpdateConfirmVisited = true;
                 if (isRelease)  //製品版
                 {
-                    if (Message.Show("新しいツールが見つかりました。\n" +
-                                       "ダウンロードして更新します。\n\n" +
-                                       "[いいえ]を選択した場合は、「LETS アプリ」が\n" +
-                                       "終了します。", MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No)
+                    if (Message.Show(Message.MSG_M30, MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No)
                     {
                         mQuickMenuUpdateConfirmVisited = false;
                         Application.Exit();
@@ -721,7 +715,7 @@ namespace LETSApp
                 wDownloadForm.SetToolUpdateDownload = true;
                 wDownloadForm.SetPathList = fontACEpaths;
                 wDownloadForm.SetIsCanCancel = isConfirm;
-                wDownloadForm.Text = "更新されたツールをダウンロード中...";
+                wDownloadForm.Text = Message.MSG_M20_2;
                 if (wDownloadForm.ShowDialog() == DialogResult.Cancel)
                 {
                     mQuickMenuUpdateConfirmVisited = false;
@@ -736,8 +730,8 @@ namespace LETSApp
             {
                 try
                 {
-                    File.Delete(path.Replace(".tmp", ".exe"));
-                    File.Move(path, path.Replace(".tmp", ".exe"));
+                    File.Delete(path.Replace(Const.EXT_TMP, Const.EXT_EXE));
+                    File.Move(path, path.Replace(Const.EXT_TMP, Const.EXT_EXE));
                 }
                 catch (Exception ex)
                 {
@@ -761,16 +755,16 @@ namespace LETSApp
             if (mFLAXLibWrapper.libfGetSynchroFlag(ref m_token) != 0)
             {
                 //FontACEフォント情報フルパス(FontInfo.dict)
-                string fontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), @"LETS-FontACE1.1\FontInfo.dict");
+                string fontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.FACE_FONT_INFO);
 
                 //LETSツールフォント情報フルパス(LETSFontInfo.dict)
-                string LETSFontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), "LETSFontInfo.dict");
+                string LETSFontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.LETS_FONT_INFO);
 
                 //フォントフォルダーフルパス
                 string fontFolder = Util.getPath(Const.App.LETSFontFolder);
 
                 //風神アドオンデータベースフルパス(FontCat.awfc)
-                string LETSFontCatInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), "FontCat.awfc");
+                string LETSFontCatInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.FONTCAT_FILE);
 
                 foreach (Const.LETSType LETStype in getActivateLETS())
                 {
@@ -831,8 +825,8 @@ namespace LETSApp
             int ret = mCheckNeedSynchro(ref checkSyncho);
             if (ret != 0)
             {
-                Log.ErrorLog("エラーが発生しました。");
-                mSetBalloon("エラーが発生しました。");
+                Log.ErrorLog(Message.MSG_M8);
+                mSetBalloon(Message.MSG_M8);
                 return;
             }
 
@@ -840,7 +834,7 @@ namespace LETSApp
             if (checkSyncho == 0)
             {
                 var t = new ModelessFormOK();
-                t.mSetMessage("同期済みです。");
+                t.mSetMessage(Message.MSG_M20_SYNC);
                 t.Show();
                 while (t.mGetOKState != true)
                 {
@@ -854,7 +848,7 @@ namespace LETSApp
             {
                 var t = new ModelessForm();
                 string processName = Util.getToolName(mToolNo);
-                t.mSetMessage(string.Format("「{0}」が動作中です。終了してください。", processName));
+                t.mSetMessage(string.Format(Message.MSG_M21, processName));
                 t.Show();
                 while ((mDuplicateProcessRunning == true) && (t.mGetCancelState != true))
                 {
@@ -893,14 +887,14 @@ namespace LETSApp
 
             if (aRetSynchroJob < 0)
             {
-                Log.ErrorLog("エラーが発生しました。");
-                mSetBalloon("エラーが発生しました。");
+                Log.ErrorLog(Message.MSG_M8);
+                mSetBalloon(Message.MSG_M8);
                 mDuplicateProcessRunning = false;
                 return;
             }
 
             var tf = new ModelessFormOK();
-            tf.mSetMessage("同期が完了しました。");
+            tf.mSetMessage(Message.MSG_M23);
             tf.Show();
             while (tf.mGetOKState != true)
             {
@@ -915,16 +909,16 @@ namespace LETSApp
             int ret = 0;
 
             //FontACEフォント情報フルパス(FontInfo.dict)
-            string fontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), @"LETS-FontACE1.1\FontInfo.dict");
+            string fontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.FACE_FONT_INFO);
 
             //LETSツールフォント情報フルパス(LETSFontInfo.dict)
-            string LETSFontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), "LETSFontInfo.dict");
+            string LETSFontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.LETS_FONT_INFO);
 
             //フォントフォルダーフルパス
             string fontFolder = Util.getPath(Const.App.LETSFontFolder);
 
             //風神アドオンデータベースフルパス(FontCat.awfc)
-            string LETSFontCatInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), "FontCat.awfc");
+            string LETSFontCatInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.FONTCAT_FILE);
 
             foreach (Const.LETSType LETStype in getActivateLETS())
             {
@@ -944,16 +938,16 @@ namespace LETSApp
                 if (LETStype == Const.LETSType.LETS)
                 {
                     //FontACEフォント情報フルパス(FontInfo.dict)
-                    string fontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), @"LETS-FontACE1.1\FontInfo.dict");
+                    string fontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.FACE_FONT_INFO);
 
                     //LETSツールフォント情報フルパス(LETSFontInfo.dict)
-                    string LETSFontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), "LETSFontInfo.dict");
+                    string LETSFontInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.LETS_FONT_INFO);
 
                     //フォントフォルダーフルパス
                     string fontFolder = Util.getPath(Const.App.LETSFontFolder);
 
                     //風神アドオンデータベースフルパス(FontCat.awfc)
-                    string LETSFontCatInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), "FontCat.awfc");
+                    string LETSFontCatInfo = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.FONTCAT_FILE);
 
                     ret = mFLAXLibWrapper.libfCheckFixFonts(fontInfo, LETSFontInfo, fontFolder, LETSFontCatInfo, ref outFixCnt);
                     break;
@@ -1151,8 +1145,8 @@ namespace LETSApp
             {
                 Log.Debug(ex.ToString());
                 Log.Release(ex.ToString());
-                Log.ErrorLog(string.Format("エラーが発生しました（エラーコード{0}）。", "50006"));
-                mSetBalloon(string.Format("エラーが発生しました（エラーコード{0}）。", "50006"));
+                Log.ErrorLog(string.Format(Message.MSG_M9, Message.CODE_50006));
+                mSetBalloon(string.Format(Message.MSG_M9, Message.CODE_50006));
             }
             return;
         }
@@ -1541,7 +1535,7 @@ namespace LETSApp
         {
             //LETSアプリの定期呼出処理
             TimeSpan wk1 = DateTime.Now - _curTimerCheckDate1;
-            if (wk1.TotalMinutes > (60*2))
+            if (wk1.TotalMinutes > Const.INTERVAL_TIMER_2_HOUR)
             {
                 Log.Debug("２時間毎の定時処理:" + DateTime.Now.ToLongTimeString());
                 Log.Release("２時間毎の定時処理:" + DateTime.Now.ToLongTimeString());
@@ -1559,7 +1553,7 @@ namespace LETSApp
 
             //LETSアプリ以外の定期呼び出し処理
             TimeSpan wk2 = DateTime.Now - _curTimerCheckDate2;
-            if (wk2.TotalMinutes > (60*24))
+            if (wk2.TotalMinutes > Const.INTERVAL_TIMER_24_HOUR)
             {
                 Log.Debug("２４時間毎の定時処理:" + DateTime.Now.ToLongTimeString());
                 Log.Release("２４時間毎の定時処理:" + DateTime.Now.ToLongTimeString());
@@ -1799,7 +1793,7 @@ namespace LETSApp
                     Log.Debug("フォントアンインストール：エラー（ファイルが存在しません。）");
                     Log.Release("FontUninstall:File Not Found " + uninstallApp);
                     var t = new ModelessFormOK();
-                    t.mSetMessage("必要なファイルが見つかりません。\n「LETS アプリ」を再インストールしてください。");
+                    t.mSetMessage(Message.MSG_FILE_NO_EXIST);
                     t.Show();
                     while (t.mGetOKState != true)
                     {
@@ -1836,7 +1830,7 @@ namespace LETSApp
                     Log.Debug("フォントインストール：エラー（ファイルが存在しません。）");
                     Log.Release("FontInstall:File Not Found " + installApp);
                     var t = new ModelessFormOK();
-                    t.mSetMessage("必要なファイルが見つかりません。\n「LETS アプリ」を再インストールしてください。");
+                    t.mSetMessage(Message.MSG_FILE_NO_EXIST);
                     t.Show();
                     while (t.mGetOKState != true)
                     {
@@ -1919,7 +1913,7 @@ namespace LETSApp
             if (isShowConfirm == true)
             {
                 var f = new ModelessForm();
-                f.mSetMessage("本当に無効にしますか？");
+                f.mSetMessage(Message.MSG_M16);
                 f.mSetupModelessDisplay(ModelessForm.ModelessDisplay.OkCancel);
                 f.Show();
                 while ((f.mGetCancelState != true) && (f.mGetOKState != true))
@@ -1950,7 +1944,7 @@ namespace LETSApp
                 Log.Debug("フォントアンインストール：エラー（ファイルが存在しません。）");
                 Log.Release("FontUninstall:File Not Found " + uninstallApp);
                 var t = new ModelessFormOK();
-                t.mSetMessage("必要なファイルが見つかりません。\n「LETS アプリ」を再インストールしてください。");
+                t.mSetMessage(Message.MSG_FILE_NO_EXIST);
                 t.Show();
                 while (t.mGetOKState != true)
                 {
@@ -1976,7 +1970,7 @@ namespace LETSApp
             {
                 //アンインストール失敗の場合
                 var f = new ModelessFormOK();
-                f.mSetMessage("フォントをアンインストールしてください。");
+                f.mSetMessage(Message.MSG_M14);
                 f.Show();
                 while (f.mGetOKState != true)
                 {
@@ -2173,7 +2167,7 @@ namespace LETSApp
                     Log.Debug("LETS FontACE起動：エラー（ファイルが存在しません。）");
                     Log.Release("FontACE:File Not Found " + appPath);
                     var t = new ModelessFormOK();
-                    t.mSetMessage("必要なファイルが見つかりません。\n「LETS アプリ」を再インストールしてください。");
+                    t.mSetMessage(Message.MSG_FILE_NO_EXIST);
                     t.Show();
                     while (t.mGetOKState != true)
                     {
@@ -2201,22 +2195,18 @@ namespace LETSApp
                     return;
                 }
                 Int32 sumvers = ((major * 1000) + (minor * 100) + (build * 10) + (rev));
-                if (sumvers == 5300)
+                if (sumvers == Const.LETSv140_FONTACE_VER)
                 {
                     isStart = false;
                 }
-                if (sumvers < 5220)
+                if (sumvers < Const.LETSv135_FONTACE_VER)
                 {
                     isStart = false;
                 }
                 if (!isStart)
                 {
                     var f = new ModelessForm();
-                    f.mSetMessage("FontACEのバージョンが最新でないためFontACEを起動\nできません。\n\n"
-                        + "このままお待ちいただくと、2時間以内にアップデート案内が\n"
-                        + "表示されますのでアップデートしてください。\n"
-                        + "または、最新のスタートキットにて上書きインストール\r\n"
-                        + "してください。");
+                    f.mSetMessage(Message.MSG_M28);
                     f.mSetupModelessDisplay(ModelessForm.ModelessDisplay.OkCancel);
 
                     f.Show();
@@ -2273,7 +2263,7 @@ namespace LETSApp
                 Log.Debug("LETS GlyfPick起動：エラー（ファイルが存在しません。）");
                 Log.Release("GlyfPick:File Not Found " + appPath);
                 var t = new ModelessFormOK();
-                t.mSetMessage("必要なファイルが見つかりません。\n「LETS アプリ」を再インストールしてください。");
+                t.mSetMessage(Message.MSG_FILE_NO_EXIST);
                 t.Show();
                 while (t.mGetOKState != true)
                 {
@@ -2370,7 +2360,7 @@ namespace LETSApp
             {
                 var f = new ModelessFormOK();
 
-                f.mSetMessage("LETS からのお知らせは何もありません。");
+                f.mSetMessage(Message.MSG_M18);
                 f.Show();
                 while (f.mGetOKState != true)
                 {
@@ -2457,7 +2447,7 @@ namespace LETSApp
             else if (-50 == ret)
             {
                 var tempF = new ModelessFormOK();
-                tempF.mSetMessage(loginInfo + "引数エラー");
+                tempF.mSetMessage(loginInfo + Message.ERR_50);
                 tempF.Show();
                 while (tempF.mGetOKState != true)
                 {
@@ -2469,7 +2459,7 @@ namespace LETSApp
             else if (-108 == ret)
             {
                 var tempF = new ModelessFormOK();
-                tempF.mSetMessage(loginInfo + "メモリフルエラー");
+                tempF.mSetMessage(loginInfo + Message.ERR_108);
                 tempF.Show();
                 while (tempF.mGetOKState != true)
                 {
@@ -2482,13 +2472,13 @@ namespace LETSApp
             {
                 if (-3204 == ret)
                 {
-                    mSetBalloon(loginInfo + "通信エラーが発生しました。");
-                    Log.ErrorLog(loginInfo + "通信エラーが発生しました。");
+                    mSetBalloon(loginInfo + Message.MSG_M7);
+                    Log.ErrorLog(loginInfo + Message.MSG_M7);
                 }
                 else
                 {
-                    mSetBalloon(loginInfo + "エラーが発生しました。");
-                    Log.ErrorLog(loginInfo + "エラーが発生しました。");
+                    mSetBalloon(loginInfo + Message.MSG_M8);
+                    Log.ErrorLog(loginInfo + Message.MSG_M8);
                 }
             }
 
@@ -2538,7 +2528,7 @@ namespace LETSApp
             else if (-50 == ret)
             {
                 var tempF = new ModelessFormOK();
-                tempF.mSetMessage(loginInfo + "引数エラー");
+                tempF.mSetMessage(loginInfo + Message.ERR_50);
                 tempF.Show();
                 while (tempF.mGetOKState != true)
                 {
@@ -2550,7 +2540,7 @@ namespace LETSApp
             else if (-108 == ret)
             {
                 var tempF = new ModelessFormOK();
-                tempF.mSetMessage(loginInfo + "メモリフルエラー");
+                tempF.mSetMessage(loginInfo + Message.ERR_108);
                 tempF.Show();
                 while (tempF.mGetOKState != true)
                 {
@@ -2563,13 +2553,13 @@ namespace LETSApp
             {
                 if (-3204 == ret)
                 {
-                    mSetBalloon(loginInfo + "通信エラーが発生しました。");
-                    Log.ErrorLog(loginInfo + "通信エラーが発生しました。");
+                    mSetBalloon(loginInfo + Message.MSG_M7);
+                    Log.ErrorLog(loginInfo + Message.MSG_M7);
                 }
                 else
                 {
-                    mSetBalloon(loginInfo + "エラーが発生しました。");
-                    Log.ErrorLog(loginInfo + "エラーが発生しました。");
+                    mSetBalloon(loginInfo + Message.MSG_M8);
+                    Log.ErrorLog(loginInfo + Message.MSG_M8);
                 }
             }
         }
@@ -2635,7 +2625,7 @@ namespace LETSApp
         {
 
             //通知（Notification）しない、または、リマインド（RemindDay）が残っている場合は、表示はいっさいしない
-            if (File.Exists(Path.Combine(Util.getPath(Const.App.LETSFujin), "FontUpdInfoNotf.cfg")))
+            if (File.Exists(Path.Combine(Util.getPath(Const.App.LETSFujin), Const.LETS_FONT_UPDATEINFO_FILE)))
             {
                 // FontUpdInfoNotf.cfg ファイルの読み込み処理
                 Const.Remind Notification = Const.Remind.Remind;
@@ -2675,7 +2665,7 @@ namespace LETSApp
             inFolder += "\\";
 
             // 風神アドオンデータベースフルパス(FontCat.awfc)
-            string inDataBase = Path.Combine(Util.getPath(Const.App.LETSFujin), "FontCat.awfc");
+            string inDataBase = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.FONTCAT_FILE);
 
             mFLAXLibWrapper.libfCheckFontVersion(inFolder, inDataBase, infoCnt, ChkList, URLList, ref ResList);
 
@@ -2720,7 +2710,7 @@ namespace LETSApp
                 UpdateDay.ToShortDateString();
                 string line3 = string.Format("RemindDay=\"{0}\"", UpdateDay.ToShortDateString());
 
-                StreamWriter file = new StreamWriter(Path.Combine(Util.getPath(Const.App.LETSFujin), "FontUpdInfoNotf.cfg"));
+                StreamWriter file = new StreamWriter(Path.Combine(Util.getPath(Const.App.LETSFujin), Const.LETS_FONT_UPDATEINFO_FILE));
                 file.WriteLine(line1);
                 file.WriteLine(line2);
                 file.WriteLine(line3);
@@ -2739,7 +2729,7 @@ namespace LETSApp
             int RemindNumDays = 7;
             DateTime RemindDay = DateTime.Now;
 
-            string cfgPath = Path.Combine(Util.getPath(Const.App.LETSFujin), "FontUpdInfoNotf.cfg");
+            string cfgPath = Path.Combine(Util.getPath(Const.App.LETSFujin), Const.LETS_FONT_UPDATEINFO_FILE);
 
             if (File.Exists(cfgPath))
             {
@@ -2757,7 +2747,7 @@ namespace LETSApp
                     int iData;
                     if (setting1.Count() >= 2)
                     {
-                        if (setting1[0] == "Notification")
+                        if (setting1[0] == Const.TOKEN_NOTIFICATION)
                         {
                             if (int.TryParse(setting1[1], out iData))
                             {
@@ -2767,7 +2757,7 @@ namespace LETSApp
                     }
                     if (setting2.Count() >= 2)
                     {
-                        if (setting2[0] == "RemindNumDays")
+                        if (setting2[0] == Const.TOKEN_REMINDNUMDAYS)
                         {
                             if (int.TryParse(setting2[1], out iData))
                             {
@@ -2778,7 +2768,7 @@ namespace LETSApp
                     DateTime dTimeData;
                     if (setting3.Count() >= 2)
                     {
-                        if (setting3[0] == "RemindDay")
+                        if (setting3[0] == Const.TOKEN_REMINDDAY)
                         {
                             if (DateTime.TryParse(setting3[1].Trim(new char[] { '\"' }), out dTimeData))
                             {
