@@ -84,10 +84,10 @@ namespace LETSApp
             // 起動時は０〜１００分の範囲で毎回起動タイミングをずらす
             //   １）最初の2時間定時処理が毎回同じタイミングになって、オフィスから同時に何百ものアクセスが集中しサーバーエラーを引き起こす可能性を防止する
             //   ２）普段使われる午前中は早い時間帯にして、毎回タイミングをずらし起動失敗しても午前遅い時間やさらに翌日に定時処理が回らないことを回避する
-            int outParam = new Random(_curTimerCheckDate1.Millisecond).Next(0, 6) * 20;
-            Log.Release(string.Format("launch {0} minits", outParam));
-            _curTimerCheckDate1 = _curTimerCheckDate1.AddMinutes(-(Const.INTERVAL_TIMER_2_HOUR - outParam));
-            _curTimerCheckDate2 = _curTimerCheckDate2.AddMinutes(-(Const.INTERVAL_TIMER_24_HOUR - outParam));
+            int launchMinutes = new Random(_curTimerCheckDate1.Millisecond).Next(0, 6) * 20;
+            Log.Release(string.Format("launch {0} minits", launchMinutes));
+            _curTimerCheckDate1 = _curTimerCheckDate1.AddMinutes(-(Const.INTERVAL_TIMER_2_HOUR - launchMinutes));
+            _curTimerCheckDate2 = _curTimerCheckDate2.AddMinutes(-(Const.INTERVAL_TIMER_24_HOUR - launchMinutes));
 
             SearchFontsProc();
             mDispFontUpdateInfo();
@@ -202,16 +202,16 @@ namespace LETSApp
             mFLAXLibWrapper.libfGetQuickMenuURL(ref paths, ref m_token, ref outType);
 
             // ダウンロードURLが設定されていない場合は、更新しない
-            bool isHavePath = true;
+            bool isNoPath = true;
             foreach (string url in paths)
             {
                 if (!string.IsNullOrEmpty(url))
                 {
-                    isHavePath = false;
+                    isNoPath = false;
                 }
             }
 
-            if (isHavePath == true)
+            if (isNoPath == true)
             {
                 return;
             }
@@ -335,16 +335,16 @@ namespace LETSApp
                 mFLAXLibWrapper.libfGetQuickMenuURL(ref paths, ref m_token, ref outType);
 
                 // ダウンロードURLが設定されていない場合は、更新しない
-                bool isHavePath = true;
+                bool isNoPath = true;
                 foreach (string url in paths)
                 {
                     if (!string.IsNullOrEmpty(url))
                     {
-                        isHavePath = false;
+                        isNoPath = false;
                     }
                 }
 
-                if (isHavePath == true)
+                if (isNoPath == true)
                 {
                     return;
                 }
@@ -552,7 +552,7 @@ namespace LETSApp
             List<int> tooloutType = null;
             List<Const.LETSType> actLETSList = null;
             actLETSList = getActivateLETS();
-            mFLAXLibWrapper.libfGetToolURL((actLETSList), ref toolpaths, ref m_token, ref tooloutType);
+            mFLAXLibWrapper.libfGetToolURL(actLETSList, ref toolpaths, ref m_token, ref tooloutType);
             if (toolpaths != null)
             {
                 if (toolpaths.Count() > 0)
@@ -563,17 +563,17 @@ namespace LETSApp
             }
 
             // ダウンロードURLが設定されていない場合は、更新しない
-            bool isHavePath = true;
+            bool isNoPath = true;
             foreach (string url in fontACEpaths)
             {
                 if (!string.IsNullOrEmpty(url))
                 {
-                    isHavePath = false;
+                    isNoPath = false;
                     break;
                 }
             }
 
-            if (isHavePath == true)
+            if (isNoPath == true)
             {
                 return;
             }
@@ -628,33 +628,33 @@ namespace LETSApp
             }
 
             //LETSツールのURL取得
-            List<string> tooopaths = null;
+            List<string> toolpaths = null;
             List<int> tooloutType = null;
             List<Const.LETSType> actLETSList = null;
             actLETSList = getActivateLETS();
-            mFLAXLibWrapper.libfGetToolURL((actLETSList), ref tooopaths, ref m_token, ref tooloutType);
-            if (tooopaths != null)
+            mFLAXLibWrapper.libfGetToolURL(actLETSList, ref toolpaths, ref m_token, ref tooloutType);
+            if (toolpaths != null)
             {
-                if (tooopaths.Count() > 0)
+                if (toolpaths.Count() > 0)
                 {
-                    fontACEpaths.AddRange(tooopaths);
+                    fontACEpaths.AddRange(toolpaths);
                     fontACEoutType.AddRange(tooloutType);
                 }
 
             }
 
             // ダウンロードURLが設定されていない場合は、更新しない
-            bool isHavePath = true;
+            bool isNoPath = true;
             foreach (string url in fontACEpaths)
             {
                 if (!string.IsNullOrEmpty(url))
                 {
-                    isHavePath = false;
+                    isNoPath = false;
                     break;
                 }
             }
 
-            if (isHavePath == true)
+            if (isNoPath == true)
             {
                 return;
             }
@@ -663,9 +663,9 @@ namespace LETSApp
             bool isRelease = false; //製品版
 
             //製品版のパスが含まれているかチェックする
-            foreach (int oute in fontACEoutType)
+            foreach (int outType in fontACEoutType)
             {
-                if (oute == 1)   //製品版
+                if (outType == 1)   //製品版
                 {
                     isRelease = true;   //製品版
                     break;
@@ -768,8 +768,8 @@ namespace LETSApp
 
                 foreach (Const.LETSType LETStype in getActivateLETS())
                 {
-                    int ret2 = mFLAXLibWrapper.libfGetInvisibleFlag(ref m_token, (int)LETStype);
-                    ret = mFLAXLibWrapper.libfCheckSynchro(fontInfo, LETSFontInfo, fontFolder, LETSFontCatInfo, (int)LETStype, ret2, ref needSynchro);
+                    int invisible = mFLAXLibWrapper.libfGetInvisibleFlag(ref m_token, (int)LETStype);
+                    ret = mFLAXLibWrapper.libfCheckSynchro(fontInfo, LETSFontInfo, fontFolder, LETSFontCatInfo, (int)LETStype, invisible, ref needSynchro);
                     if (ret != 0)
                     {
                         break;
@@ -922,8 +922,8 @@ namespace LETSApp
 
             foreach (Const.LETSType LETStype in getActivateLETS())
             {
-                int ret2 = mFLAXLibWrapper.libfGetInvisibleFlag(ref m_token, (int)LETStype);
-                ret = mFLAXLibWrapper.libfSynchro(fontInfo, LETSFontInfo, fontFolder, LETSFontCatInfo, (int)LETStype, ret2);
+                int invisible = mFLAXLibWrapper.libfGetInvisibleFlag(ref m_token, (int)LETStype);
+                ret = mFLAXLibWrapper.libfSynchro(fontInfo, LETSFontInfo, fontFolder, LETSFontCatInfo, (int)LETStype, invisible);
             }
 
             return ret;
@@ -2707,7 +2707,6 @@ namespace LETSApp
                 {
                     UpdateDay = UpdateDay.AddDays(RemindNumDays);
                 }
-                UpdateDay.ToShortDateString();
                 string line3 = string.Format("RemindDay=\"{0}\"", UpdateDay.ToShortDateString());
 
                 StreamWriter file = new StreamWriter(Path.Combine(Util.getPath(Const.App.LETSFujin), Const.LETS_FONT_UPDATEINFO_FILE));
