@@ -187,9 +187,9 @@ namespace LETSApp
             // LETSフォントインストーラのダウンロード.
             if (isFontInstallerDownload)
             {
-                foreach (Const.URLIndex since in getPathIndexListByLETSType(installActiveLETSType))
+                foreach (Const.URLIndex index in getPathIndexListByLETSType(installActiveLETSType))
                 {
-                    mDownloadFileList.Add(mPathList[(int)since]);
+                    mDownloadFileList.Add(mPathList[(int)index]);
                     mSaveFileList.Add(Util.getPath(Const.App.FontInstaller));
                 }
             }
@@ -197,17 +197,17 @@ namespace LETSApp
             if (isInstall)
             {
                 // 風神インストーラ
-                mDownloadFileList.Add(mPathList[0]);
+                mDownloadFileList.Add(mPathList[(int)Const.URLIndex.IndexFontCatalog]);
                 mSaveFileList.Add(Util.getPath(Const.App.LETSFujin));
-                if (!string.IsNullOrEmpty(mPathList[1]))
+                if (!string.IsNullOrEmpty(mPathList[(int)Const.URLIndex.IndexInstallFontCatalog]))
                 {
                     // 今までの動き(cabファイル1つ)
-                    mDownloadFileList.Add(mPathList[1]);
+                    mDownloadFileList.Add(mPathList[(int)Const.URLIndex.IndexInstallFontCatalog]);
                     mSaveFileList.Add(Util.getPath(Const.App.LETSFujin));
                 }
                 else
                 {
-                    for (int i = 20; i <= 33; i++)
+                    for (int i = (int)Const.URLIndex.IndexInstallFontCatalogPartition; i <= 33; i++)
                     {
                         if (string.IsNullOrEmpty(mPathList[i]))
                         {
@@ -222,7 +222,7 @@ namespace LETSApp
 
                         //URLからファイルのIFCat名取得
                         string getName = mPathList[i];
-                        Uri url1 = new Uri(getName);
+                        new Uri(getName);
 
                         string file = Path.Combine(Util.getPath(Const.App.LETSFujin), Path.GetFileName(getName));
                         mSaveSplitFileList.Add(file);
@@ -230,7 +230,7 @@ namespace LETSApp
                 }
 
                 // フォントACE
-                mDownloadFileList.Add(mPathList[2]);
+                mDownloadFileList.Add(mPathList[(int)Const.URLIndex.IndexLETSFontACE]);
                 mSaveFileList.Add(Util.getPath(Const.App.LETSFontACE));
             }
             // ツール最新化.
@@ -309,16 +309,16 @@ namespace LETSApp
             mLastSaveFile = mSaveFileList[0].ToString();
 
             Uri realURL = new Uri(url);
-            string path = (Path.Combine(mSaveFileList[0].ToString(), Path.GetFileName(url)));
+            string path = Path.Combine(mSaveFileList[0].ToString(), Path.GetFileName(url));
             mDownloadFileList.RemoveAt(0);
             mSaveFileList.RemoveAt(0);
 
             if (isQuickMenu)
             {
-                if (path.IndexOf(".exe") > 0)
+                if (path.IndexOf(Const.EXT_EXE) > 0)
                 {
                     // 風神、雷神だったら別の場所に一時保存.
-                    path = path.Replace(".exe", ".tmp");
+                    path = path.Replace(Const.EXT_EXE, Const.EXT_TMP);
                     mQuickMenuFujinRaijinInstallPathList.Add(path);
                 }
                 else
@@ -347,7 +347,7 @@ namespace LETSApp
                     return;
                 }
                 // 風神、雷神だったら別の場所に一時保存.
-                path = path.Replace(".exe", ".tmp");
+                path = path.Replace(Const.EXT_EXE, Const.EXT_TMP);
                 mQuickMenuFujinRaijinInstallPathList.Add(path);
             }
             else if (File.Exists(path))
@@ -380,21 +380,21 @@ namespace LETSApp
                 downloadClient = new WebClient();
                 if (this.mProxy)
                 {
-                    RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Meldebex\LETSApp\proxy", false);
+                    RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Const.LETSAPP_REGKEY_PROXY, false);
                     if (key == null)
                     {
-                        using (ProxyIDPWForm staticCheckDialog = new ProxyIDPWForm())
+                        using (ProxyIDPWForm proxyIDPWForm = new ProxyIDPWForm())
                         {
-                            if (staticCheckDialog.ShowDialog(this.progressBar) != System.Windows.Forms.DialogResult.OK)
+                            if (proxyIDPWForm.ShowDialog(this.progressBar) != System.Windows.Forms.DialogResult.OK)
                             {
                                 DialogResult = System.Windows.Forms.DialogResult.Cancel;
                                 return;
                             }
                             string userName;
                             string password;
-                            userName = staticCheckDialog.userName.Text;
-                            password = staticCheckDialog.password.Text;
-                            if (staticCheckDialog.remember.Checked)
+                            userName = proxyIDPWForm.userName.Text;
+                            password = proxyIDPWForm.password.Text;
+                            if (proxyIDPWForm.remember.Checked)
                             {
                                 Encoding enc = Encoding.GetEncoding("shift_jis");
                                 byte[] stringData = enc.GetBytes(password);
@@ -403,7 +403,7 @@ namespace LETSApp
                                 {
                                     stringData[i] ^= 0xA5;
                                 }
-                                key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Meldebex\LETSApp\proxy");
+                                key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Const.LETSAPP_REGKEY_PROXY);
                                 key.SetValue("userName", userName);
                                 key.SetValue("password", stringData);
                                 key.Close();
@@ -439,7 +439,7 @@ namespace LETSApp
             {
                 ServicePointManager.ServerCertificateValidationCallback += new RemoteCertificateValidationCallback(OnRemoteCertificateValidationCB);
             }
-            downloadClient.DownloadFileAsync((Uri)realURL, path);
+            downloadClient.DownloadFileAsync(realURL, path);
         }
 
         // キャンセル.
@@ -495,7 +495,7 @@ namespace LETSApp
                     mSaveFileList.Add(mLastSaveFile);
                     if (!noCredentials)
                     {
-                        Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(@"Software\Meldebex\LETSApp\proxy", false);
+                        Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(Const.LETSAPP_REGKEY_PROXY, false);
                     }
                     DownLoadFile();
                     return;
