@@ -74,10 +74,10 @@ namespace LETSApp {
                 foreach (MessageInfo mInfo in mMessageFormList) {
                   if (mInfo.mUpdateType == Const.UpdateType.Info ||
                       mInfo.mUpdateType == Const.UpdateType.Balloon) {
-                    (mInfo.mForm as MessageForm).mMoveForm(0, -14);
+                    (mInfo.mForm as MessageForm).mMoveForm(0, -Const.MESSAGE_WINDOW_MOVEVERT);
                   }
                   else {
-                    (mInfo.mForm as UpdateForm).mMoveForm(0, -14);
+                    (mInfo.mForm as UpdateForm).mMoveForm(0, -Const.MESSAGE_WINDOW_MOVEVERT);
                   }
                 }
                 mTimerCount++;
@@ -100,10 +100,10 @@ namespace LETSApp {
                   }
                   if (mInfo.mUpdateType == Const.UpdateType.Info ||
                       mInfo.mUpdateType == Const.UpdateType.Balloon) {
-                    (mInfo.mForm as MessageForm).mMoveForm(0, 14);
+                    (mInfo.mForm as MessageForm).mMoveForm(0, Const.MESSAGE_WINDOW_MOVEVERT);
                   }
                   else {
-                    (mInfo.mForm as UpdateForm).mMoveForm(0, 14);
+                    (mInfo.mForm as UpdateForm).mMoveForm(0, Const.MESSAGE_WINDOW_MOVEVERT);
                   }
                 }
               }
