@@ -98,7 +98,7 @@ namespace LETSApp
         /// <summary>
         /// ツールのバージョンを取得します（5.2.2.0 → 5220、ファイルなし → 0）。
         /// </summary>
-        public static int getFileVersion2(Const.Tool tool)
+        public static int getToolVersion(Const.Tool tool)
         {
             switch (tool)
             {

@@ -362,7 +362,7 @@ namespace LETSApp
                 int toolVersion = 0;
                 int forced = 0;
 
-                toolVersion = Util.getFileVersion2(Const.Tool.LETSFontACE);
+                toolVersion = Util.getToolVersion(Const.Tool.LETSFontACE);
 
                 // forced is reset before each call so that a call which leaves it unwritten
                 // records 0, not the previous tool's flag.
@@ -377,7 +377,7 @@ namespace LETSApp
                 faceList.Add(definedURLACE.url);
                 forcedList.Add(forced);
 
-                toolVersion = Util.getFileVersion2(Const.Tool.Reface);
+                toolVersion = Util.getToolVersion(Const.Tool.Reface);
 
                 forced = 0;
                 ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.Reface, toolVersion, outURL, ref forced);
@@ -413,7 +413,7 @@ namespace LETSApp
 
                 // The version sent is the locally installed GlyfPick's, so the native side can
                 // compare it with the latest.
-                toolVersion = Util.getFileVersion2(Const.Tool.GlyfPick);
+                toolVersion = Util.getToolVersion(Const.Tool.GlyfPick);
 
 
                 forced = 0;
@@ -463,7 +463,7 @@ namespace LETSApp
                     switch (l)
                     {
                         case Const.LETSType.LETS:
-                            toolVersion = Util.getFileVersion2(Const.Tool.FWLETSOpenTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.FWLETSOpenTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.FWOT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL FWOT ret:" + ret);
@@ -472,7 +472,7 @@ namespace LETSApp
                             toolList.Add(definedURLFWOT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.FWLETSTrueTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.FWLETSTrueTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.FWTT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL FWTT ret:" + ret);
@@ -480,7 +480,7 @@ namespace LETSApp
                             toolList.Add(definedURLFWTT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.FWLETSEmojiInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.FWLETSEmojiInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.FWEmoji, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL FWEmoji ret:" + ret);
@@ -488,7 +488,7 @@ namespace LETSApp
                             toolList.Add(definedURLFWEmj.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.FWLETSUninstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.FWLETSUninstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.FWUninst, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL FWUninst ret:" + ret);
@@ -497,7 +497,7 @@ namespace LETSApp
                             forcedList.Add(forced);
                             break;
                         case Const.LETSType.Iwata:
-                            toolVersion = Util.getFileVersion2(Const.Tool.IwataLETSOpenTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.IwataLETSOpenTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.IwataOT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL IwataOT ret:" + ret);
@@ -505,7 +505,7 @@ namespace LETSApp
                             toolList.Add(definedURLIwataOT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.IwataLETSTrueTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.IwataLETSTrueTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.IwataTT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL IwataTT ret:" + ret);
@@ -513,7 +513,7 @@ namespace LETSApp
                             toolList.Add(definedURLIwataTT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.IwataLETSUninstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.IwataLETSUninstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.IwataUninst, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL IwataUninst ret:" + ret);
@@ -522,7 +522,7 @@ namespace LETSApp
                             forcedList.Add(forced);
                             break;
                         case Const.LETSType.Housei:
-                            toolVersion = Util.getFileVersion2(Const.Tool.HouseiLETSTrueTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.HouseiLETSTrueTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.HouseiTT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL HouseiTT ret:" + ret);
@@ -530,7 +530,7 @@ namespace LETSApp
                             toolList.Add(definedURLHouseiTT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.HouseiLETSUninstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.HouseiLETSUninstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.HouseiUninst, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL HouseiUninst ret:" + ret);
@@ -539,7 +539,7 @@ namespace LETSApp
                             forcedList.Add(forced);
                             break;
                         case Const.LETSType.Motoya:
-                            toolVersion = Util.getFileVersion2(Const.Tool.MotoyaLETSOpenTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.MotoyaLETSOpenTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.MotoyaOT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL MotoyaOT ret:" + ret);
@@ -547,7 +547,7 @@ namespace LETSApp
                             toolList.Add(definedURLMotoyaOT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.MotoyaLETSTrueTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.MotoyaLETSTrueTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.MotoyaTT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL MotoyaTT ret:" + ret);
@@ -555,7 +555,7 @@ namespace LETSApp
                             toolList.Add(definedURLMotoyaTT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.MotoyaLETSUninstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.MotoyaLETSUninstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.MotoyaUninst, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL MotoyaUninst ret:" + ret);
@@ -564,7 +564,7 @@ namespace LETSApp
                             forcedList.Add(forced);
                             break;
                         case Const.LETSType.Monotype:
-                            toolVersion = Util.getFileVersion2(Const.Tool.MonotypeLETSOpenTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.MonotypeLETSOpenTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.MonotypeOT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL MonotypeOT ret:" + ret);
@@ -572,7 +572,7 @@ namespace LETSApp
                             toolList.Add(definedURLMonotypeOT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.MonotypeLETSTrueTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.MonotypeLETSTrueTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.MonotypeTT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL MonotypeTT ret:" + ret);
@@ -580,7 +580,7 @@ namespace LETSApp
                             toolList.Add(definedURLMonotypeTT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.MonotypeLETSUninstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.MonotypeLETSUninstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.MonotypeUninst, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL MonotypeUninst ret:" + ret);
@@ -589,7 +589,7 @@ namespace LETSApp
                             forcedList.Add(forced);
                             break;
                         case Const.LETSType.Showashotai:
-                            toolVersion = Util.getFileVersion2(Const.Tool.ShowashotaiLETSOpenTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.ShowashotaiLETSOpenTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.ShowashotaiOT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL ShowashotaiOT ret:" + ret);
@@ -597,7 +597,7 @@ namespace LETSApp
                             toolList.Add(definedURLShowashotaiOT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.ShowashotaiLETSTrueTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.ShowashotaiLETSTrueTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.ShowashotaiTT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL ShowashotaiTT ret:" + ret);
@@ -605,7 +605,7 @@ namespace LETSApp
                             toolList.Add(definedURLShowashotaiTT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.ShowashotaiLETSUninstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.ShowashotaiLETSUninstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.ShowashotaiUninst, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL ShowashotaiUninst ret:" + ret);
@@ -614,7 +614,7 @@ namespace LETSApp
                             forcedList.Add(forced);
                             break;
                         case Const.LETSType.Yoon:
-                            toolVersion = Util.getFileVersion2(Const.Tool.YoonLETSOpenTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.YoonLETSOpenTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.YoonOT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL YoonOT ret:" + ret);
@@ -622,7 +622,7 @@ namespace LETSApp
                             toolList.Add(definedURLYoonOT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.YoonLETSTrueTypeInstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.YoonLETSTrueTypeInstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.YoonTT, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL YoonTT ret:" + ret);
@@ -630,7 +630,7 @@ namespace LETSApp
                             toolList.Add(definedURLYoonTT.url);
                             forcedList.Add(forced);
 
-                            toolVersion = Util.getFileVersion2(Const.Tool.YoonLETSUninstaller);
+                            toolVersion = Util.getToolVersion(Const.Tool.YoonLETSUninstaller);
                             forced = 0;
                             ret = libGetURL2(ref ioAuthToken, (int)Const.ToolID.YoonUninst, toolVersion, outURL, ref forced);
                             Log.Debug("dll libGetToolURL YoonUninst ret:" + ret);
@@ -687,7 +687,7 @@ namespace LETSApp
 
                 // The count is read back after the call whether or not ret signalled success.
                 outCount = (Int32)Marshal.PtrToStructure(lpOutCount, typeof(Int32));
-                Log.Debug("dll libGetLETS_Notifications out_nLETS_Notifications:" + (Int32)outCount);
+                Log.Debug("dll libGetLETS_Notifications out_nLETS_Notifications:" + outCount);
 
                 SLETS_Notification notice1 = (SLETS_Notification)Marshal.PtrToStructure(outNoti1, typeof(SLETS_Notification));
                 SLETS_Notification notice2 = (SLETS_Notification)Marshal.PtrToStructure(outNoti2, typeof(SLETS_Notification));
@@ -742,7 +742,7 @@ namespace LETSApp
             return libExecFontUninstaller((int)inLETS, inParam);
         }
 
-        public int libfGetLicenseInfoInfo(Const.LETSType inLETS, ref SLicenseInfo licenseInfo)
+        public int libfGetLicenseInfo(Const.LETSType inLETS, ref SLicenseInfo licenseInfo)
         {
             int ret = 0;
             try
@@ -950,18 +950,18 @@ namespace LETSApp
                 // The native call reports its status through outRet, not through its return value.
                 // So ret holds the native status here, and ret's initial 0 is only kept if the
                 // call throws.
-                string[] wok = libGetFontVersionInfo(ref ioAuthToken, ref ret, ref dat_count).Split('\t');
+                string[] fields = libGetFontVersionInfo(ref ioAuthToken, ref ret, ref dat_count).Split('\t');
                 // Each font takes three tab-separated fields, so dat_count fonts give dat_count *
                 // 3 entries. Example: 2 fonts give 6 strings. If the split string has fewer
                 // fields, indexing throws; the catch then leaves aMsgList holding the entries
                 // added so far.
                 for (int i = 0; i < dat_count * 3; i++)
                 {
-                    Log.Debug("str-" + (i + 1) + "：" + wok[i]);
-                    Log.Release("str-" + (i + 1) + "：" + wok[i]);
+                    Log.Debug("str-" + (i + 1) + "：" + fields[i]);
+                    Log.Release("str-" + (i + 1) + "：" + fields[i]);
                     // Entries are appended to the caller's list, which is not cleared here. The
                     // caller must pass a non-null list.
-                    aMsgList.Add(wok[i]);
+                    aMsgList.Add(fields[i]);
                 }
             }
             catch (Exception e2)

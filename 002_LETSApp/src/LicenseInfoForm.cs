@@ -29,7 +29,7 @@ namespace LETSApp
         private void LicenseInfoForm_Load(object sender, EventArgs e)
         {
             SLicenseInfo info = new SLicenseInfo();
-            int ret = new FLAXLibWrapper().libfGetLicenseInfoInfo(mLETSType, ref info);
+            int ret = new FLAXLibWrapper().libfGetLicenseInfo(mLETSType, ref info);
             if (ret < 0)
             {
                 lblLicense.Text = string.Format("エラーが発生しました（エラーコード{0}）。", ret);

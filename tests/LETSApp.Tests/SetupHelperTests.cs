@@ -108,12 +108,12 @@ namespace LETSApp.Tests
         public void FileVersion_IsMajorMinorBuildRevisionAsOneNumber()
         {
             NewHome();
-            Assert.Equal(0, Util.getFileVersion2(Const.Tool.YoonLETSUninstaller));
+            Assert.Equal(0, Util.getToolVersion(Const.Tool.YoonLETSUninstaller));
             string installer = Path.Combine(Util.getPath(Const.App.FontInstaller), Const.EXE_IwataLETSInstallerOTF);
             Directory.CreateDirectory(Path.GetDirectoryName(installer));
             File.Copy(Path.Combine(AppDir, "LETS-App.exe"), installer);   // 1.5.1.0
 
-            Assert.Equal(1510, Util.getFileVersion2(Const.Tool.IwataLETSOpenTypeInstaller));
+            Assert.Equal(1510, Util.getToolVersion(Const.Tool.IwataLETSOpenTypeInstaller));
         }
     }
 }
