@@ -7,10 +7,10 @@
 # The folders follow LocalApplicationData: $XDG_DATA_HOME, else ~/.local/share.
 set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
-dotnet build "$root/002_LETSApp/LETS-App.csproj" -nologo -v q
-dotnet build "$root/001_LETSApp/LETSAppSetup.csproj" -nologo -v q
+dotnet build "$root/LETS-App/LETS-App.csproj" -nologo -v q
+dotnet build "$root/LETSAppSetup/LETSAppSetup.csproj" -nologo -v q
 setup=$(mktemp -d)
-cp "$root"/002_LETSApp/bin/Debug/net48/* "$root"/001_LETSApp/bin/Debug/net48/* "$setup"/
+cp "$root"/LETS-App/bin/Debug/net48/* "$root"/LETSAppSetup/bin/Debug/net48/* "$setup"/
 for placeholder in LETS-Fujin.exe LETS-Raijin.exe SQLite.Interop.dll; do
     echo "placeholder written by stubs/setup.sh" > "$setup/$placeholder"
 done

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the native library FLAXLibWrapper.dll, the maker's client of its licence and management
  * server, which cannot be had. Built with gcc into LETS-App's output folder as a shared object named
- * FLAXLibWrapper.dll. It has exactly the entry points that 002_LETSApp/src/FLAXLibWrapper.cs imports.
+ * FLAXLibWrapper.dll. It has exactly the entry points that LETS-App/src/FLAXLibWrapper.cs imports.
  *
  * Licence part: always refuses (nothing makes it accept).
  * Management-server part: answers from UTF-8 text files (tab-separated fields) in the folder named by the

@@ -17,8 +17,8 @@ namespace LETSApp.Tests
 
         public static readonly string Repo = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".."));
         public static readonly string Config = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name;
-        public static string SetupDir { get { return Path.Combine(Repo, "001_LETSApp", "bin", Config, "net48"); } }
-        public static string AppDir { get { return Path.Combine(Repo, "002_LETSApp", "bin", Config, "net48"); } }
+        public static string SetupDir { get { return Path.Combine(Repo, "LETSAppSetup", "bin", Config, "net48"); } }
+        public static string AppDir { get { return Path.Combine(Repo, "LETS-App", "bin", Config, "net48"); } }
 
         /// <summary>Where the system's URL opener (xdg-open, which Mono calls for Process.Start(url)) writes the URLs it opens.</summary>
         public static readonly string OpenedUrls = Path.Combine(Path.GetTempPath(), "letstest-bin", "opened-urls.txt");
